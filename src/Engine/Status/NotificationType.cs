@@ -1,0 +1,16 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Masa.Util.Input;
+using Masa.Util;
+using Masa.Util.SpriteObject;
+
+namespace ObdaDor.Onryo.Engine.Status
+{
+	public enum NotificationType
+	{
+		/// <summary>
+		/// Types of unlock notice.
+		/// </summary>
+		UnlockMappo, UnlockExtra
+	}
+}
