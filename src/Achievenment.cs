@@ -34,7 +34,7 @@ namespace ObdaDor.Onryo
         {
             // Each CSV row's line index becomes Number, and the array is sorted by ID. Save and
             // load both rely on this order.
-            Items = (from i in File.ReadAllLines("data\\script\\achv.csv", Encoding.Default).Select((s, i) => new Achievement(i, s))
+            Items = (from i in File.ReadAllLines("data/script/achv.csv", Encoding.Default).Select((s, i) => new Achievement(i, s))
                      orderby i.ID
                      select i).ToArray();
 
@@ -105,7 +105,7 @@ namespace ObdaDor.Onryo
                 item.Unlock();
                 @_.Audio.Play(SoundEffect.Unlock);
                 drawQueue.Enqueue(new UnlockItem(item.Name));
-                if(@_.Config.TwitterAchieve == Config.EffectTweet.Enable)
+                if(@_.Config.TwitterAchieve == Config.TwitterAchieveType.Post)
                 @_.Twitter.Post("実績解除:" + item.Name + "\n" + item.Comment + " #怨霊");
             }
         }

@@ -4,11 +4,8 @@ using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using Masa.Util.Input;
 using Masa.Util;
 using ObdaDor.Onryo.Engine;
@@ -71,12 +68,6 @@ namespace ObdaDor.Onryo
 		{
 			// Keeps render target contents across frames instead of letting them be discarded.
 			e.GraphicsDeviceInformation.PresentationParameters.RenderTargetUsage = RenderTargetUsage.PreserveContents;
-		}
-
-		protected override bool ShowMissingRequirementMessage(Exception exception)
-		{
-			_.Log("適切なグラフィックデバイスもしくはサウンドカードが存在しないため起動に失敗しました。\n" + exception.ToString());
-			return base.ShowMissingRequirementMessage(exception);
 		}
 
 		protected override void Initialize()
@@ -204,7 +195,7 @@ namespace ObdaDor.Onryo
 			GetFPS();
 		}
 
-		protected override void OnExiting(object sender, EventArgs args)
+		protected override void OnExiting(object sender, ExitingEventArgs args)
 		{
 			_.Log("Exiting...");
 			_.Logger.Flush();

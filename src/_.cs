@@ -1,20 +1,13 @@
 using System;
 using System.Runtime;
 using Masa.ScriptEngine;
+using ObdaDor.Onryo.Engine.Data;
 using Masa.Util;
 using Masa.Util.Input;
-using Masa.Util.VM;
-using Masa.Util.Math;
-using Masa.Util.Auto;
-using Masa.Util.Thread;
-using Masa.Util.Math.Dim2;
-using Masa.Util.Math.Dim3;
 using ObdaDor.Onryo.Chara;
-using ObdaDor.Onryo.Shot;
 using ObdaDor.Onryo.Engine;
 using ObdaDor.Onryo.Engine.Status;
 using ObdaDor.Onryo.Engine.Graphic;
-using SlimDX;
 using Microsoft.Xna.Framework;
 
 using Microsoft.Xna.Framework.Graphics;

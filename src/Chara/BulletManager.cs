@@ -24,7 +24,7 @@ namespace ObdaDor.Onryo.Chara
 
 		public static string[] GetBulletTextureNameTable()
 		{
-			return Directory.EnumerateFiles("data\\texture\\char\\bullet\\").Select(s=>Path.GetFileNameWithoutExtension(s)).ToArray();
+			return Directory.EnumerateFiles("data/texture/char/bullet/").Select(s=>Path.GetFileNameWithoutExtension(s)).ToArray();
 		}
 
 		/// <summary>

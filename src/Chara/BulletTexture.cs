@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Masa.Util;
-using Masa.Util.Graphic;
 
 namespace ObdaDor.Onryo.Chara
 {

@@ -4,10 +4,6 @@ using Masa.Util.Collision;
 using Masa.ScriptEngine;
 using Microsoft.Xna.Framework;
 using ObdaDor.Onryo.Engine;
-using ObdaDor.Onryo.DS;
-using ObdaDor.Onryo.Scr;
-using ObdaDor.Onryo.Level;
-using ObdaDor.Onryo.Scene;
 
 namespace ObdaDor.Onryo.Chara {
 	// 動き系の情報

@@ -1,7 +1,6 @@
 using ObdaDor.Onryo.Engine;
 using Microsoft.Xna.Framework;
 using Masa.Util;
-using Masa.Util.XnaOverride;
 
 
 namespace ObdaDor.Onryo.Chara

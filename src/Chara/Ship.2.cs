@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Masa.Util.Input;
 using Masa.Util;
 using ObdaDor.Onryo.Engine.Graphic;
-using System.Windows;
 
 namespace ObdaDor.Onryo.Chara
 {

@@ -1,12 +1,8 @@
 using System;
 using Masa.Util;
 using Masa.ScriptEngine;
-using Masa.Input;
 using Microsoft.Xna.Framework;
 using ObdaDor.Onryo.Engine;
-using ObdaDor.Onryo.Scr;
-using ObdaDor.Onryo.Scene;
-using ObdaDor.Onryo.UI;
 
 namespace ObdaDor.Onryo.Chara {
 	/// <summary>

@@ -9,9 +9,7 @@ using ObdaDor.Onryo.Engine.Graphic;
 using Masa.Util;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
-using ObdaDor.Onryo.Engine.STG.Stage;
 using ObdaDor.Onryo.Engine.Status;
-using Masa.Util.Net;
 using Microsoft.Xna.Framework.Audio;
 
 namespace Config
@@ -230,6 +228,7 @@ namespace Config
 
             TwitterAfterPlay = TwitterAfterPlayType.Not;
             TwitterAchieve = TwitterAchieveType.Not;
+            TwitterBoot = TwitterAchieveType.Not;
 
             ForceFPS = false;
             BulletAura = true;

@@ -95,8 +95,7 @@ namespace ObdaDor.Onryo.Engine
 		}
 
 		/// <summary>
-		/// Disposes the current track before loading the next, so only one BGM wave bank is held at
-		/// a time.
+		/// Disposes the current track's cue before loading the next.
 		/// </summary>
 		public void PrepareMusic(BGMList m)
 		{
@@ -160,9 +159,10 @@ namespace ObdaDor.Onryo.Engine
 
 			public void Dispose()
 			{
-				// The cue is released before the wave bank it plays from.
+				// The cue is stopped and released; the wave bank stays loaded, because a sound bank
+				// keeps playing from the wave bank it first found under the track's name.
+				this.Cue.Stop(AudioStopOptions.Immediate);
 				this.Cue.Dispose();
-				this.Wave.  Dispose();
 
 				this.Cue = null;
 				this.Wave = null;

@@ -43,7 +43,17 @@ namespace ObdaDor.Onryo.Engine
 		public BootLoader()
 		{
 			logo = @_.Game.Content.Load<Texture2D>( "texture\\system\\title\\logo" );
-			@_.Game.Content.Load<SoundEffect>( "sound\\logo" ).Play();
+			texture = @_.Game.Content.Load<Texture2D>( "texture\\system\\title\\loading" );
+			@_.Game.Content.Load<Microsoft.Xna.Framework.Audio.SoundEffect>( "sound\\logo" ).Play();
+		}
+
+		/// <summary>
+		/// 更新メソッド　ロードが終わっていればtrueを返す
+		/// </summary>
+		public bool Update()
+		{
+			count++;
+			return End;
 		}
 
 		/// <summary>

@@ -6,7 +6,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Masa.IO;
 using Masa.Util;
 
 using ObdaDor.Onryo.Engine.Status;
@@ -26,7 +25,7 @@ namespace ObdaDor.Onryo.Engine
 		/// <summary>
 		/// パス
 		/// </summary>
-		const string Path = @"data\Script\end\";
+		const string Path = @"data/script/end/";
 		
 		/// <summary>
 		/// 背景テクスチャ

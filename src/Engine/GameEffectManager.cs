@@ -142,7 +142,7 @@ namespace ObdaDor.Onryo.Engine
         void InitScriptEffect(ScriptManager script)
         {
             var datas =
-                ParticleManagerInitializerManager.LoadPMIDatas(@"data\Script\efprj.efprj")
+                ParticleManagerInitializerManager.LoadPMIDatas(@"data/script/efprj.efprj")
                 .Select(i => i.CreatePMI(s => @_.Texture.Particle[Path.GetFileNameWithoutExtension(s)])).ToArray();
 
             ScriptEffect = new ScriptEffectManager(script, @_.Graphic.Device, particleEffect, ParticleMode.Normal,

@@ -3,11 +3,6 @@ using System.Runtime;
 using Masa.ScriptEngine;
 using Masa.Util;
 using Masa.Util.Input;
-using Masa.Util.Local;
-using Masa.Util.Graphic;
-using Masa.Util.Math;
-using Masa.Util.Math.Dim2;
-using Masa.Util.Math.Dim3;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -100,8 +95,8 @@ namespace ObdaDor.Onryo.Engine
 
 		private void LoadScriptCash()
 		{
-			CashedScript = new ScriptManager(@"data\script\");
-			CashedScript.LoadPackedScript(@"data\script.dat");
+			CashedScript = new ScriptManager(@"data/script/");
+			CashedScript.LoadPackedScript(@"data/script.dat");
 			new ScriptLoader(CashedScript).LoadPlayScript();
 			_.Log("スクリプトの読み込みに成功しました");
 		}
@@ -171,7 +166,7 @@ namespace ObdaDor.Onryo.Engine
 				_.STG = null;
 				IsDemo = false;
 				Mode = GameMode.Title;
-				if (rep.Mode == ReplayMode.Record) Title = new TitleEngine(rep, result);
+				if (rep.Mode == ReplayMode.Recode) Title = new TitleEngine(rep, result);
 				else Title = new TitleEngine();
 				GC.Collect();
 			}, () =>

@@ -3,14 +3,12 @@ using System.Windows.Forms;
 using Masa.ScriptEngine;
 using Masa.Util;
 using Masa.Util.Input;
-using Masa.Util.Input.State;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ObdaDor.Onryo.Chara;
 using ObdaDor.Onryo.Engine.Graphic;
 using ObdaDor.Onryo.Engine.Graphic.BackGround;
 using ObdaDor.Onryo.Engine.Status;
-using ZenmeVio.Extensions;
 using ShipType = ObdaDor.Onryo.Engine.Status.ShipType;
 
 namespace ObdaDor.Onryo.Engine
@@ -251,12 +249,12 @@ namespace ObdaDor.Onryo.Engine
 		public void BeginEnding()
 		{
 			_.Engine.Shift(
-				action1: () =>
+				destroy: () =>
 				{
 					_.Audio.PrepareMusic(BGMList.End);
 					ending = new Ending(ShipType);
 				},
-				action2: () =>
+				init: () =>
 				{
 					_.Audio.StartMusic();
 				});
@@ -301,7 +299,7 @@ namespace ObdaDor.Onryo.Engine
 				return;
 			}
 
-			Script = new ScriptManager("data\\script\\");
+			Script = new ScriptManager("data/script/");
 			new ScriptLoader(Script).LoadPlayScript();
 
 			_.Log("スクリプトの読み込みに成功しました");

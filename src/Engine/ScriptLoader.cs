@@ -28,7 +28,7 @@ namespace ObdaDor.Onryo.Engine
 
 		public string[] GetEnemyTextureList()
 		{
-			return Directory.EnumerateFiles("data\\texture\\char\\enemy", "*.xnb", SearchOption.AllDirectories).Select(i => Path.GetFileNameWithoutExtension(i)).ToArray();
+			return Directory.EnumerateFiles("data/texture/char/enemy", "*.xnb", SearchOption.AllDirectories).Select(i => Path.GetFileNameWithoutExtension(i)).ToArray();
 		}
 
 		public System.Collections.Generic.IEnumerable<string> GetEffectList()

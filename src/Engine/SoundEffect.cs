@@ -1,4 +1,3 @@
-using SlimDX.XAudio2;
 using System.Timers;
 
 namespace ObdaDor.Onryo.Engine

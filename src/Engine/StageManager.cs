@@ -1,8 +1,5 @@
 using System;
 using Masa.Util;
-using Masa.Util.Math;
-using Masa.Util.VM;
-using Masa.Util.Math.Dim2;
 using Masa.ScriptEngine;
 using ObdaDor.Onryo.Chara;
 

@@ -20,15 +20,15 @@ namespace ObdaDor.Onryo.Engine
             @_.Log("タイトルエフェクトの読み込みを開始します");
 
             // The packed script file is loaded in addition to the script folder.
-            script = new ScriptManager(@"data\script\");
-            script.LoadPackedScript(@"data\script.dat");
+            script = new ScriptManager(@"data/script/");
+            script.LoadPackedScript(@"data/script.dat");
 
             // Particles use screen coordinates across the whole window; particle textures are
             // resolved by file name without extension.
             Particle = new ScriptEffectManager(script, @_.Graphic.Device,
                 @_.Game.Content.Load<Effect>(@"effect\particle"), ParticleMode.ScreenPosition,
                 MainWindow.WindowWidth, MainWindow.WindowHeight,
-                ParticleManagerInitializerManager.LoadPMIFromFile(@"data\script\title.efprj",
+                ParticleManagerInitializerManager.LoadPMIFromFile(@"data/script/title.efprj",
                 s => @_.Texture.Particle[Path.GetFileNameWithoutExtension(s)]).ToArray(), new Random());
 
             Particle.LoadDirectoryScript("title_effect");

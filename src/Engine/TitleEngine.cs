@@ -100,7 +100,7 @@ namespace ObdaDor.Onryo.Engine {
             : this() {
             if (@_.Config.TwitterAfterPlay == Config.TwitterAfterPlayType.Ask) {
                 SubWindow.AddLast(new TwitterPostWindow(result));
-            } else if (@_.Config.TwitterAfterPlay == Config.TwitterAfterPlayType.Auto) {
+            } else if (@_.Config.TwitterAfterPlay == Config.TwitterAfterPlayType.Always) {
                 @_.Twitter.Post(TwitterPostWindow.CreatePostMessage(result));
             }
             SubWindow.AddLast(new ReplaySaveWindow(rep, result));

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Masa.Util.Input;
 using Masa.Util;
-using Masa.Util.SpriteObject;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -45,20 +44,5 @@ namespace ObdaDor.Onryo.Engine
 		Pause,
 		Ending,
 		Roll,
-	}
-
-	public enum FontType
-	{
-		Small,
-		Info,
-		Middle,
-		Big,
-		Score,
-		Config,
-		Practice,
-		Achievement,
-		SmallScore,
-		Ending,
-		Life,
 	}
 }

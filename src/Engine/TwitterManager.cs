@@ -15,7 +15,7 @@ namespace ObdaDor.Onryo.Engine
             {
                 client = OnryoTwitterClient.Load();
 
-                if (@_.Config.TwitterBoot == Config.TwitterBootType.Send)
+                if (@_.Config.TwitterBoot == Config.TwitterAchieveType.Post)
                 {
                     Post("#怨霊 を起動しました");
                 }

@@ -62,7 +62,7 @@ namespace ObdaDor.Onryo.Engine.Graphic {
         }
 
     public void Draw(float x, float y, int number, Color color, NumberDrawStyle style, int height=-1, int digit=-1) {
-            if(style != NumberDrawStyle.Primitive && SourceRect.Length <= 10) {
+            if(style != NumberDrawStyle.Default && SourceRect.Length <= 10) {
                 throw new Exception("数値テクスチャが描画スタイルに非対応");
             }
             if(number < 0) {

@@ -109,7 +109,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
 		{
 			// Unlike the other loaders, this one uses a fixed path and only picks up .xnb files,
 			// so other files in the folder are skipped.
-			foreach (var name in global::System.IO.Directory.EnumerateFiles("data\\texture\\effect", "*.xnb").Select(i => global::System.IO.Path.GetFileNameWithoutExtension(i)))
+			foreach (var name in global::System.IO.Directory.EnumerateFiles("data/texture/effect", "*.xnb").Select(i => global::System.IO.Path.GetFileNameWithoutExtension(i)))
 			{
 				this.Effect.Add(name, this.LoadTexture("effect\\" + name));
 			}
@@ -121,22 +121,22 @@ namespace ObdaDor.Onryo.Engine.Graphic
 			{
 				this.Particle.Add(n, this.LoadTexture("effect\\particle\\" + n));
 			},
-			"effect\\particle");
+			"effect/particle");
 		}
 
 		private void LoadTitle()
 		{
-			this.LoadAll(this.LoadTitleTexture, "system\\title");
+			this.LoadAll(this.LoadTitleTexture, "system/title");
 		}
 
 		private void LoadGame()
 		{
-			this.LoadAll(this.LoadGameTexture, "system\\game");
+			this.LoadAll(this.LoadGameTexture, "system/game");
 		}
 
 		private void LoadSystem()
 		{
-			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "\\texture\\system\\"))
+			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "/texture/system/"))
 			{
 				this.LoadSystemTexture(global::System.IO.Path.GetFileNameWithoutExtension(fileName));
 			}
@@ -148,7 +148,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
 		/// </summary>
 		private void LoadAll(Action<string> act, string dir)
 		{
-			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "\\texture\\" + dir))
+			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "/texture/" + dir))
 			{
 				act(global::System.IO.Path.GetFileNameWithoutExtension(fileName));
 			}
@@ -166,7 +166,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
 
 		private void LoadAll(Action<string, int, AnimeFrame[], int> act, string dir)
 		{
-			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "\\texture\\" + dir))
+			foreach (var fileName in global::System.IO.Directory.EnumerateFiles(@_.Game.Content.RootDirectory + "/texture/" + dir))
 			{
 				act(global::System.IO.Path.GetFileNameWithoutExtension(fileName), 1, NoAnime, 1);
 			}
@@ -295,7 +295,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
 
 		private void LoadCharaTexture(string name, int divx, AnimeFrame[] frame)
 		{
-			this.Chara.Add(name, this.LoadTexture("char\\other\\" + name, divx, 0, frame));
+			this.Chara.Add(name, this.LoadTexture("char\\other\\" + name, divx, 1, frame));
 		}
 
 		private void LoadSystemTexture(string fileName)

@@ -12,6 +12,13 @@ namespace ObdaDor.Onryo.Engine.Status
 	/// </summary>
 	class BoolOptionSelecter : OptionSelecter<bool>
 	{
+		/// <summary>
+		/// labels[0] is shown for true, labels[1] for false.
+		/// </summary>
+		public BoolOptionSelecter(string caption, string[] labels, string propName)
+			: base(caption, new[] { new ConfigValue<bool>(labels[0], true), new ConfigValue<bool>(labels[1], false) }, propName)
+		{
+		}
 	}
 
 	#endregion

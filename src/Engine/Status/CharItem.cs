@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Masa.Util;
-using Masa.Util.SpriteObject;
 using ObdaDor.Onryo.Engine.Status;
 using Microsoft.Xna.Framework.Input;
 

@@ -81,6 +81,20 @@ namespace ObdaDor.Onryo.Engine.Status
             }
         }
 
+        public override void Draw()
+        {
+            base.Draw();
+            Func<int, Color> c = (it) => TitleEngine.SelectionColor(mainSelecter.Index == it, true);
+            DrawString("操作設定", 0, 30, c(0));
+            for (int i = 0; i < optionSelecter.Length; i++)
+            {
+                DrawString(optionSelecter[i].Caption, i + 1, 30, c(i + 1));
+                DrawString(optionSelecter[i].Item[optionSelecter[i].Index], i + 1, 360, c(i + 1));
+            }
+            DrawArrow();
+            Title.DrawInformationText(this);
+        }
+
         //Method
         private void DrawString(string txt, int line, float x, Color color)
         {

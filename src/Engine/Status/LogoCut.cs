@@ -13,7 +13,7 @@ namespace ObdaDor.Onryo.Engine.Status {
         public LogoCut() : base(false, false) {
             tex = @_.Game.Content.Load<Texture2D>(@"texture\system\title\logo");
             // The sound starts as soon as the window is created.
-            _.Game.Content.Load<SoundEffect>(@"sound\logo").Play();
+            _.Game.Content.Load<Microsoft.Xna.Framework.Audio.SoundEffect>(@"sound\logo").Play();
         }
 
         public override void Update() {

@@ -90,5 +90,23 @@ namespace ObdaDor.Onryo.Engine.Status
 			}
 			ItemSelectedTime[MainMenu.Index]++;
 		}
+
+		public override void Draw()
+		{
+			base.Draw();
+			Title.DrawEffect();
+			foreach (var v in MainMenu.EnumrateKeys().Select((item, index) => new { item, index }))
+			{
+				// The selected item stands out to the right and pulses with the time it has been
+				// selected; a locked mappo entry is drawn dimmed.
+				bool active = v.index != 5 || MappoEnable;
+				float x = v.item.Selected ? 60 : 40;
+				Color col = TitleEngine.SelectionColor(v.item.Selected, active);
+				if (v.item.Selected) col *= MathUtil.Vibrate(ItemSelectedTime[v.index], 60, 0.2f) + 0.8f;
+				_.Sprite.Draw(v.item.Item, new Vector2(x, 140 + v.index * 40), col);
+			}
+			DrawArrow();
+			Title.DrawInformationText(this);
+		}
 	}
 }

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Masa.Util.Input;
 using Masa.Util;
-using Masa.Util.SpriteObject;
 
 namespace ObdaDor.Onryo.Engine.Status
 {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace ObdaDor.Onryo.Engine.Status
 {
@@ -11,6 +13,19 @@ namespace ObdaDor.Onryo.Engine.Status
         private System.Reflection.PropertyInfo bindingValue;
 
         private object bindingTarget;
+
+        /// <summary>
+        /// Binds the config property named propName on _.Config and starts at its current value.
+        /// </summary>
+        protected OptionSelecter(string caption, IEnumerable<ConfigValue<T>> items, string propName)
+            : base(caption, items.Select(i => i.Key))
+        {
+            values = items.ToArray();
+            bindingTarget = @_.Config;
+            bindingValue = bindingTarget.GetType().GetProperty(propName);
+            var current = (T)bindingValue.GetValue(bindingTarget, null);
+            Index = Math.Max(0, Array.FindIndex(values, v => EqualityComparer<T>.Default.Equals(v.Value, current)));
+        }
 
         /// <summary>
         /// Writes the chosen value into the bound config property by reflection only when the

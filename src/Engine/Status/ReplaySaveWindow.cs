@@ -1,12 +1,9 @@
 using Masa.Util;
 using Masa.Util.Input;
-using Masa.Util.Graphic;
-using Masa.Util.Local;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using ObdaDor.Onryo.Shot;
 
 
 namespace ObdaDor.Onryo.Engine.Status

@@ -200,25 +200,25 @@ namespace ObdaDor.Onryo.Engine.Status
                 }
 
                 // Arrival is 1-based, which is why 1 is subtracted to get the StageName index.
-                string stage_name = ObdaDor.Onryo.Engine.Data.MessageTable.StageName[header.Arrival - 1];
+                string stage_name = ObdaDor.Onryo.MessageTable.StageName[header.Arrival - 1];
                 if (header.IsPractice == ReplayManager.AllPracticeValue)
                 {
                     // A full practice run uses StageName[5] in place of the reached stage.
-                    stage_name = ObdaDor.Onryo.Engine.Data.MessageTable.StageName[5];
+                    stage_name = ObdaDor.Onryo.MessageTable.StageName[5];
                 }
 
-                str += ObdaDor.Onryo.Engine.Data.MessageTable.ShipName[header.ShipType];
+                str += ObdaDor.Onryo.MessageTable.ShipName[header.ShipType];
                 str += " ";
-                str += ObdaDor.Onryo.Engine.Data.MessageTable.ModeName[header.Mode];
+                str += ObdaDor.Onryo.MessageTable.ModeName[header.Mode];
                 str += stage_name;
                 str += ScoreManager.ScoreToStringFixed(header.Score);
-                str += Data.MessageTable.Point;
+                str += MessageTable.Point;
 
                 // Any nonzero IsPractice value adds the practice label, including
                 // AllPracticeValue.
                 if (header.IsPractice != 0)
                 {
-                    str += Data.MessageTable.Practice;
+                    str += MessageTable.Practice;
                 }
             }
             else

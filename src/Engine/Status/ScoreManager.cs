@@ -135,7 +135,7 @@ namespace ObdaDor.Onryo.Engine.Status
         /// ハイスコアを取得します．
         /// </summary>
         /// <param name="type">自機の種類を指定します</param>
-        public double GetHighScore(Onryo.Chara.ShipType type, Difficulty df)
+        public double GetHighScore(ShipType type, Difficulty df)
         {
             // 最優秀な人の得点を返す
             return this.HighScores[(int)df, (int)type, 0];

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Masa.ParticleEngine;
-using Masa.ParticleEngine.Modifiers;
 using Masa.Util;
 using Microsoft.Xna.Framework;
 using Masa.ScriptEngine;
@@ -63,7 +62,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
             ScriptEffect = new ScriptEffectManager(sm, _.Game.GraphicsDevice, effect, ParticleMode.BackGround, 
                 Projection,
                 new Vector2(manager.RenderTarget.Width, manager.RenderTarget.Height),
-                ParticleManagerInitializerManager.LoadPMIFromFile(@"data\script\back.efprj", s => _.Texture.Particle[Path.GetFileNameWithoutExtension(s)]).ToArray(),
+                ParticleManagerInitializerManager.LoadPMIFromFile(@"data/script/back.efprj", s => _.Texture.Particle[Path.GetFileNameWithoutExtension(s)]).ToArray(),
                 _.EfRand);
 
             ScriptEffect.LoadDirectoryScript("bgparticle");
