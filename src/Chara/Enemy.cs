@@ -2,6 +2,7 @@ using System;
 using Masa.Util;
 using Masa.ScriptEngine;
 using Microsoft.Xna.Framework;
+using ObdaDor.Onryo.Engine;
 
 namespace ObdaDor.Onryo.Chara
 {

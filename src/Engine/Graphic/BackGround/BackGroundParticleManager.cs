@@ -194,7 +194,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
             if (ScriptEffect != null)
             {
                 ScriptEffect.Update();
-                // Each maker is removed once its Update returns true.
+                // Each maker is removed once its Update returns false.
                 Utility.ForAllWithRemove(Makers, i =>
                 {
                     return i.Update();

@@ -55,7 +55,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 		{
 			if (!Existance) return;
 			Device.Indices = Index;
-			Device.SetVertexBuffers(BillIndexBuffer, Binding);
+			Device.SetVertexBuffers(new VertexBufferBinding(BillIndexBuffer), Binding);
 			Device.Textures[0] = Texture;
 			Device.SamplerStates[0] = SamplerState.LinearClamp;
 			Device.DepthStencilState = DepthStencilState.Default;

@@ -1,0 +1,3 @@
+# fireflies around the camera
+state 0:
+@%10 set "firebug"

@@ -1,0 +1,3 @@
+# paper charms around the camera
+state 0:
+@%8 set "fuda"

@@ -1,0 +1,3 @@
+# rain every frame around the camera
+update:
+set "rain"
