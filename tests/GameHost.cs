@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework.Input;
+using ObdaDor.Onryo;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	// Runs the real Game (under Xvfb in CI) a frame at a time, as fast as it can, on a thread of its own, where its GL
+	// context lives. Keys are held by putting them in MonoGame's keyboard list, as SDL's key events do.
+	public sealed class GameHost : IDisposable
+	{
+		readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+		readonly List<Keys> keys;
+		readonly MethodInfo threadingRun = typeof(Keyboard).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+		public Game Game;
+
+		public GameHost()
+		{
+			new Thread(() => { foreach (var a in work.GetConsumingEnumerable()) a(); }) { IsBackground = true }.Start();
+			Do(() =>
+			{
+				Environment.CurrentDirectory = AppContext.BaseDirectory;
+				_.Logger = new Logger();
+				Game = new Game();
+				Game.RunOneFrame();
+				// Xvfb has no window manager to give the window focus.
+				var platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+				platform.GetType().GetProperty("IsActive").SetValue(platform, true);
+			});
+			keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		}
+
+		public void Do(Action a)
+		{
+			ExceptionDispatchInfo error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				work.Add(() =>
+				{
+					try { a(); }
+					catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+					done.Set();
+				});
+				done.Wait();
+			}
+			error?.Throw();
+		}
+
+		// Runs frames with the given keys held until cond holds; false if it never did.
+		public bool RunUntil(Func<bool> cond, int maxFrames, params Keys[] held)
+		{
+			bool met = false;
+			Do(() =>
+			{
+				keys.Clear();
+				keys.AddRange(held);
+				for (int i = 0; i < maxFrames && !(met = cond()); i++)
+				{
+					// One Update and one Draw a call, without waiting for the frame's time.
+					Game.IsFixedTimeStep = false;
+					Game.Tick();
+					// Runs the GL work the loading thread queued for this thread, as MonoGame's loop does.
+					threadingRun.Invoke(null, null);
+				}
+				keys.Clear();
+			});
+			return met;
+		}
+
+		// Data loads in the background: frames run until the title is up and the game data loaded.
+		public bool Boot()
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!RunUntil(() => _.Title != null && _.Engine != null && _.Engine.GameDataLoaded, 10))
+			{
+				if (watch.Elapsed.TotalSeconds > 120) return false;
+				Thread.Sleep(20);
+			}
+			return true;
+		}
+
+		public void Frames(int n, params Keys[] held)
+		{
+			int i = 0;
+			RunUntil(() => i++ >= n, n + 1, held);
+		}
+
+		// A key pressed for one frame and released for the next few.
+		public void Press(Keys key)
+		{
+			Frames(1, key);
+			Frames(5);
+		}
+
+		// The game is left as it is: disposing it would close the sound device that the tests after
+		// this collection still use.
+		public void Dispose()
+		{
+			work.CompleteAdding();
+		}
+	}
+
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<GameHost>
+	{
+	}
+}
