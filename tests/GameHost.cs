@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework.Input;
 using ObdaDor.Onryo;
+using ObdaDor.Onryo.Engine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -84,6 +86,27 @@ namespace Tests
 				Thread.Sleep(20);
 			}
 			return true;
+		}
+
+		// The window on top of the title's window stack.
+		public object Top
+		{
+			get
+			{
+				var windows = (System.Collections.IEnumerable)typeof(TitleEngine).GetField("SubWindow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_.Title);
+				return windows.Cast<object>().Last();
+			}
+		}
+
+		// Moves the title menu's cursor to index and chooses it.
+		public void Choose(int index)
+		{
+			var field = typeof(TitleEngine).GetField("mainIndex", BindingFlags.Instance | BindingFlags.NonPublic);
+			for (int i = 0; i < 7 && (int)field.GetValue(_.Title) != index; i++)
+			{
+				Press((int)field.GetValue(_.Title) < index ? Keys.Down : Keys.Up);
+			}
+			Press(Keys.Z);
 		}
 
 		public void Frames(int n, params Keys[] held)
