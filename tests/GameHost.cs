@@ -88,6 +88,13 @@ namespace Tests
 			return true;
 		}
 
+		// Runs frames until no screen transition is running.
+		public bool Settle()
+		{
+			var shifter = typeof(GameEngine).GetField("Shifter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			return RunUntil(() => shifter.GetValue(_.Engine) == null, 600);
+		}
+
 		// The window on top of the title's window stack.
 		public object Top
 		{
@@ -115,9 +122,11 @@ namespace Tests
 			RunUntil(() => i++ >= n, n + 1, held);
 		}
 
-		// A key pressed for one frame and released for the next few.
+		// A key pressed for one frame, with a few frames free of keys around it (a window ignores
+		// keys for its first frames).
 		public void Press(Keys key)
 		{
+			Frames(5);
 			Frames(1, key);
 			Frames(5);
 		}

@@ -95,6 +95,18 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 		public Vector3 ViewVector { get { return Camera.ViewVector; } }
 
 		/// <summary>
+		/// コンストラクタ　描画先とパーティクルを用意する
+		/// </summary>
+		public BackGroundManager()
+		{
+			Device = @_.Graphic.Device;
+			RenderTarget = new RenderTarget2D( Device , STGEngine.PlayWidth , STGEngine.PlayHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 , 0 , RenderTargetUsage.PreserveContents );
+			Viewport = new Viewport( 0 , 0 , RenderTarget.Width , RenderTarget.Height );
+			Raster = RasterizerState.CullCounterClockwise;
+			ParticleManager = new BackGroundParticleManager( this );
+		}
+
+		/// <summary>
 		/// 射影行列をセットするメソッド  
 		/// ステージごとに遠景のクリッピングをどこまで行うか設定する。
 		/// </summary>

@@ -1,0 +1,57 @@
+using System.IO;
+using Microsoft.Xna.Framework.Input;
+using ObdaDor.Onryo;
+using ObdaDor.Onryo.Engine;
+using ObdaDor.Onryo.Engine.Status;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Game")]
+	public class PlayTests
+	{
+		readonly GameHost host;
+
+		public PlayTests(GameHost host)
+		{
+			this.host = host;
+			Assert.True(host.Boot());
+		}
+
+		// A Normal game as Masakado, holding fire and never moving, until it is over.
+		[Fact]
+		public void AFinishedGameIsScoredAndItsSavedReplayPlaysBackTheSame()
+		{
+			File.Delete("score.dat");
+			host.Choose(6);
+			host.Press(Keys.Z);
+			Assert.True(host.RunUntil(() => _.STG != null && _.STG.State == STGState.Play, 600));
+			var game = _.STG;
+			Assert.True(host.RunUntil(() => game.State == STGState.GameOver, 100000, Keys.Z));
+			double score = game.Status.Score;
+			int stage = game.Stage.Number;
+			host.Frames(45);
+			host.Press(Keys.Z);
+			Assert.True(host.RunUntil(() => _.STG == null && _.Title != null && host.Top is ReplaySaveWindow, 600));
+			Assert.True(host.Settle());
+			Assert.Equal(score, new ScoreManager().GetHighScore(ShipType.Masakado, Difficulty.Normal));
+
+			host.Press(Keys.Z);
+			Assert.IsType<MainTitle>(host.Top);
+			Assert.True(File.Exists(ReplayManager.GetFileName(0)));
+			Assert.Equal(score, ReplayManager.GetExtraHeader(ReplayManager.GetFileName(0)).Score);
+
+			host.Choose(2);
+			host.Press(Keys.Z);
+			Assert.True(host.RunUntil(() => _.STG != null && _.STG.State == STGState.Play, 600));
+			var replay = _.STG;
+			Assert.True(replay.IsReplay);
+			Assert.True(host.RunUntil(() => replay.State == STGState.GameOver, 100000));
+			Assert.Equal(score, replay.Status.Score);
+			Assert.Equal(stage, replay.Stage.Number);
+			host.Frames(45);
+			host.Press(Keys.Z);
+			Assert.True(host.RunUntil(() => _.Title != null, 600) && host.Settle());
+		}
+	}
+}
