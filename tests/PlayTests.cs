@@ -18,22 +18,29 @@ namespace Tests
 			Assert.True(host.Boot());
 		}
 
-		// A Normal game as Masakado, holding fire and never moving, until it is over.
+		// Holds fire without moving until the game is over, then leaves the game-over screen.
+		public static STGEngine PlayUntilOver(GameHost host)
+		{
+			Assert.True(host.RunUntil(() => _.STG != null && _.STG.State == STGState.Play, 600));
+			var game = _.STG;
+			Assert.True(host.RunUntil(() => game.State == STGState.GameOver, 100000, Keys.Z));
+			host.Frames(45);
+			host.Press(Keys.Z);
+			Assert.True(host.RunUntil(() => _.STG == null && _.Title != null, 600) && host.Settle());
+			return game;
+		}
+
+		// A Normal game as Masakado.
 		[Fact]
 		public void AFinishedGameIsScoredAndItsSavedReplayPlaysBackTheSame()
 		{
 			File.Delete("score.dat");
 			host.Choose(6);
 			host.Press(Keys.Z);
-			Assert.True(host.RunUntil(() => _.STG != null && _.STG.State == STGState.Play, 600));
-			var game = _.STG;
-			Assert.True(host.RunUntil(() => game.State == STGState.GameOver, 100000, Keys.Z));
+			var game = PlayUntilOver(host);
 			double score = game.Status.Score;
 			int stage = game.Stage.Number;
-			host.Frames(45);
-			host.Press(Keys.Z);
-			Assert.True(host.RunUntil(() => _.STG == null && _.Title != null && host.Top is ReplaySaveWindow, 600));
-			Assert.True(host.Settle());
+			Assert.IsType<ReplaySaveWindow>(host.Top);
 			Assert.Equal(score, new ScoreManager().GetHighScore(ShipType.Masakado, Difficulty.Normal));
 
 			host.Press(Keys.Z);
