@@ -100,13 +100,17 @@ TEXTURES = {
 	'char/other': [
 		('laser', 32, 64), ('drillLaser', 32, 64), ('icon', 16, 16), ('spirit', 20, 20),
 	],
-	# Names come from the background scripts.
-	'ground': [],
-	'bill': [],
+	# Names come from the background scripts (ground and chip textures, billboards).
+	'ground': [
+		('soil', 32, 32), ('stone', 32, 32, (128, 128, 136, 255)), ('moss', 32, 32, (80, 110, 72, 255)),
+	],
+	'bill': [
+		('tree', 32, 64), ('lamp', 16, 32, (200, 170, 90, 255)),
+	],
 }
 
-# texture/sky/<name>: TextureCube, (name, face size[, colour]).
-SKY = []
+# texture/sky/<name>: TextureCube, (name, face size[, colour]); names come from the background scripts.
+SKY = [('dusk', 32), ('night', 32, (40, 48, 80, 255))]
 SKY_COLOUR = (120, 150, 184, 255)
 
 # Folders the code lists: one that holds no named asset still gets this one texture, so the folder

@@ -1,0 +1,84 @@
+# Stage 4 background: the way up to the tower. The scene is built in state 0, not in init: the
+# "rebuild" label (run by the stage's "extra") gets a fresh run of init with the camera alone.
+state 0:
+# camera: a start and the points it moves through (frames, position, :angle in degrees)
+start 0 14 0 :angle -50 0 0
+camera 600 0 14 -30 :angle -50 0 0
+camera 6000 0 12 -300 :angle -45 0 0
+# ground, stepping stones, models, billboards
+ground "stone" :center 0 0 -100 :size 300 800
+chip "moss" 0 0.05 -5 :size 3 3
+chip "moss" 0 0.05 -20 :size 3 3
+chip "moss" 0 0.05 -35 :size 3 3
+chip "moss" 0 0.05 -50 :size 3 3
+chip "moss" 0 0.05 -65 :size 3 3
+chip "moss" 0 0.05 -80 :size 3 3
+chip "moss" 0 0.05 -95 :size 3 3
+chip "moss" 0 0.05 -110 :size 3 3
+chip "moss" 0 0.05 -125 :size 3 3
+chip "moss" 0 0.05 -140 :size 3 3
+chip "moss" 0 0.05 -155 :size 3 3
+chip "moss" 0 0.05 -170 :size 3 3
+chip "moss" 0 0.05 -185 :size 3 3
+chip "moss" 0 0.05 -200 :size 3 3
+chip "moss" 0 0.05 -215 :size 3 3
+chip "moss" 0 0.05 -230 :size 3 3
+chip "moss" 0 0.05 -245 :size 3 3
+chip "moss" 0 0.05 -260 :size 3 3
+chip "moss" 0 0.05 -275 :size 3 3
+chip "moss" 0 0.05 -290 :size 3 3
+obj "build_sample" -8 0 -10
+obj "build_sample" 8 0 -25
+obj "step" -8 0 -40
+obj "step" 8 0 -55
+obj "grave" -8 0 -70
+obj "grave" 8 0 -85
+obj "build_sample" -8 0 -100
+obj "build_sample" 8 0 -115
+obj "step" -8 0 -130
+obj "step" 8 0 -145
+obj "grave" -8 0 -160
+obj "grave" 8 0 -175
+obj "build_sample" -8 0 -190
+obj "build_sample" 8 0 -205
+obj "step" -8 0 -220
+obj "step" 8 0 -235
+obj "grave" -8 0 -250
+obj "grave" 8 0 -265
+obj "build_sample" -8 0 -280
+obj "build_sample" 8 0 -295
+single "arcade" 0 0 -250
+defaultSize "lamp" 1 2
+bill "lamp" -14 1.0 -20
+bill "lamp" 14 1.0 -32
+bill "lamp" -14 1.0 -45
+bill "lamp" 14 1.0 -57
+bill "lamp" -14 1.0 -70
+bill "lamp" 14 1.0 -82
+bill "lamp" -14 1.0 -95
+bill "lamp" 14 1.0 -107
+bill "lamp" -14 1.0 -120
+bill "lamp" 14 1.0 -132
+bill "lamp" -14 1.0 -145
+bill "lamp" 14 1.0 -157
+bill "lamp" -14 1.0 -170
+bill "lamp" 14 1.0 -182
+bill "lamp" -14 1.0 -195
+bill "lamp" 14 1.0 -207
+bill "lamp" -14 1.0 -220
+bill "lamp" 14 1.0 -232
+bill "lamp" -14 1.0 -245
+bill "lamp" 14 1.0 -257
+bill "lamp" -14 1.0 -270
+bill "lamp" 14 1.0 -282
+bill "lamp" -14 1.0 -295
+bill "lamp" 14 1.0 -307
+sky "night"
+fog 0.08 0.06 0.1 1000
+light :dir 0 -1 -0.3 :color 0.8 0.8 1
+label rebuild:
+# the second half: the camera starts again by the broken tower
+reset_camera
+start 0 30 60 :angle -25 0 0
+camera 600 0 30 40 :angle -25 0 0
+camera 4000 0 25 -40 :angle -20 0 0
