@@ -77,14 +77,23 @@ namespace Tests
 		}
 
 		// Data loads in the background: frames run until the title is up and the game data loaded.
+		Dictionary<FieldInfo, object> booted;
+
 		public bool Boot()
 		{
 			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!RunUntil(() => _.Title != null && _.Engine != null && _.Engine.GameDataLoaded, 10))
+			while (!RunUntil(() => _.Engine != null && _.Engine.Title != null && _.Engine.GameDataLoaded, 10))
 			{
 				if (watch.Elapsed.TotalSeconds > 120) return false;
 				Thread.Sleep(20);
 			}
+			// Tests outside this collection put their own objects in the globals: the game's are
+			// put back.
+			var globals = typeof(_).GetFields(BindingFlags.Static | BindingFlags.Public).Where(f => !f.IsInitOnly);
+			booted = booted ?? globals.ToDictionary(f => f, f => f.GetValue(null));
+			foreach (var g in booted) g.Key.SetValue(null, g.Value);
+			_.STG = _.Engine.STG;
+			_.Title = _.Engine.Title;
 			return true;
 		}
 
