@@ -8,6 +8,7 @@ using System.Threading;
 using Microsoft.Xna.Framework.Input;
 using ObdaDor.Onryo;
 using ObdaDor.Onryo.Engine;
+using ObdaDor.Onryo.Engine.Status;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -76,13 +77,16 @@ namespace Tests
 			return met;
 		}
 
-		// Data loads in the background: frames run until the title is up and the game data loaded.
+		// Data loads in the background (twice): frames run until the title is up and loading is over.
 		Dictionary<FieldInfo, object> booted;
 
 		public bool Boot()
 		{
 			var watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!RunUntil(() => _.Engine != null && _.Engine.Title != null && _.Engine.GameDataLoaded, 10))
+			var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			var loader = typeof(Game).GetField("loader", flags);
+			var loading = typeof(Game).GetField("cancell", flags);
+			while (!RunUntil(() => loader.GetValue(Game) == null && loading.GetValue(Game) == null && _.Engine.Title != null, 10))
 			{
 				if (watch.Elapsed.TotalSeconds > 120) return false;
 				Thread.Sleep(20);
@@ -94,7 +98,9 @@ namespace Tests
 			foreach (var g in booted) g.Key.SetValue(null, g.Value);
 			_.STG = _.Engine.STG;
 			_.Title = _.Engine.Title;
-			return true;
+			// The title may come back with the windows of the last game's start on top.
+			for (int i = 0; i < 30 && !(Top is MainTitle); i++) Press(Keys.X);
+			return Top is MainTitle;
 		}
 
 		// Runs frames until no screen transition is running.

@@ -5,9 +5,9 @@ level 12
 x = 200
 y = -80
 moveto 120 :ato 200 160
-mode 1800 500 30
-mode 1800 550 30
-mode 1800 600 30
+mode 1500 400 30
+mode 1500 450 30
+mode 1500 500 30
 state 0:
 @0 make_aura
 @150..%50 fire ship 2.5 :way 9 90 :type "mid_b"
@@ -18,6 +18,6 @@ state 1:
 @90..%40 fire ship 3 :line 5 1.5 :type "ndl_r"
 state 2:
 @0 make_aura
-x = 200 + (dsin (sframe * 1.5)) * 90
+x = 200 + (dsin sframe) * 50
 @40..%10 fire (sframe * 9) 2 :all 4 :type "fugu_b"
 @60..%90 fire ship 2 :way 5 60 :type "big_r" :script "accel"

@@ -4,8 +4,8 @@ level 13
 x = 200
 y = -60
 moveto 90 :ato 200 120
+mode 1500 350 25
 mode 1500 400 25
-mode 1500 450 25
 state 0:
 @120..%45 fire ship 2.5 :way 7 80 :type "mid_r"
 state 1:
