@@ -153,14 +153,15 @@ namespace ObdaDor.Onryo.Engine
 			{
 				var name = manager.BGMTitle[title];
 
-				this.Wave = manager.LoadWave(name);
+				// Each track's wave bank is loaded once, into its slot, and kept.
+				this.Wave = manager.bgms[(int)title] ?? (manager.bgms[(int)title] = manager.LoadWave(name));
 				this.Cue = manager.Music.GetCue(name);
 			}
 
 			public void Dispose()
 			{
-				// The cue is stopped and released; the wave bank stays loaded, because a sound bank
-				// keeps playing from the wave bank it first found under the track's name.
+				// The cue is stopped and released; the wave bank stays loaded in its slot, because a
+				// sound bank keeps playing from the wave bank it first found under the track's name.
 				this.Cue.Stop(AudioStopOptions.Immediate);
 				this.Cue.Dispose();
 
