@@ -59,6 +59,8 @@ namespace ObdaDor.Onryo
 			// and recreates the SpriteBatch.
 			if (loader != null)
 			{
+				// The loading already running is cancelled before it starts again.
+				if (cancell != null) cancell.Cancel();
 				AsyncInit();
 				_.Sprite = new SpriteBatch(GraphicsDevice);
 			}
@@ -139,8 +141,14 @@ namespace ObdaDor.Onryo
 					cancell = null;
 					_.Logger.Flush();
 				}
-				catch
-				{ }
+				catch (Exception e)
+				{
+					// A failed start is logged and the game ends, rather than staying on the boot logo.
+					_.Log("ゲームの初期化に失敗しました");
+					_.Log(e.ToString());
+					_.Logger.Flush();
+					Exit();
+				}
 			}, token);
 		}
 
@@ -200,9 +208,11 @@ namespace ObdaDor.Onryo
 			_.Log("Exiting...");
 			_.Logger.Flush();
 			base.OnExiting(sender, args);
-			if (cancell != null)
+			// Read once: the loading task clears the field when it finishes.
+			var c = cancell;
+			if (c != null)
 			{
-				cancell.Cancel();
+				c.Cancel();
 			}
 			if (_.Achievements != null) _.Achievements.Save();
 		}

@@ -43,9 +43,12 @@ namespace Tests
 			Assert.IsType<ReplaySaveWindow>(host.Top);
 			Assert.Equal(score, new ScoreManager().GetHighScore(ShipType.Masakado, Difficulty.Normal));
 
+			// The slot holds a longer replay: it is replaced whole, nothing of it left at the end.
+			long recorded = new FileInfo(@"replay\tmp").Length;
+			File.WriteAllBytes(ReplayManager.GetFileName(0), new byte[recorded + 1000]);
 			host.Press(Keys.Z);
 			Assert.IsType<MainTitle>(host.Top);
-			Assert.True(File.Exists(ReplayManager.GetFileName(0)));
+			Assert.Equal(recorded + 12, new FileInfo(ReplayManager.GetFileName(0)).Length);
 			Assert.Equal(score, ReplayManager.GetExtraHeader(ReplayManager.GetFileName(0)).Score);
 
 			host.Choose(2);

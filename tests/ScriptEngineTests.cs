@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Config;
 using Masa.ScriptEngine;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using ObdaDor.Onryo;
 using ObdaDor.Onryo.Chara;
 using ObdaDor.Onryo.Engine;
@@ -23,6 +25,7 @@ namespace Tests
 			var dir = Path.Combine(Path.GetTempPath(), "onryo_script_tests");
 			Directory.CreateDirectory(Path.Combine(dir, "enemy", "boss"));
 			Directory.CreateDirectory(Path.Combine(dir, "stage"));
+			Directory.CreateDirectory(Path.Combine(dir, "laser"));
 			File.WriteAllText(Path.Combine(dir, "stage", "1.mss"),
 				"state 0:\n" +
 				"s 100 30 \"zako\"\n" +
@@ -36,6 +39,10 @@ namespace Tests
 				"@1 fire 90 3 :way 3 30\n" +
 				"label dead:\n" +
 				"fire 270 2 :way 4 40\n");
+			File.WriteAllText(Path.Combine(dir, "enemy", "parent.mss"), "life = 5\nstate 0:\n@0 part \"kid\"\n");
+			File.WriteAllText(Path.Combine(dir, "enemy", "kid.mss"), "life = 5\npdamage = 1\nlabel dead:\nfire 270 2 :way 4 40\n");
+			File.WriteAllText(Path.Combine(dir, "enemy", "still.mss"), "state 0:\n@0 speed = 3\n");
+			File.WriteAllText(Path.Combine(dir, "laser", "short.mss"), "width 5\nlength 1\n");
 			File.WriteAllText(Path.Combine(dir, "enemy", "boss", "boss.mss"),
 				"mode 600 50 30\n" +
 				"mode 600 80 30\n" +
@@ -60,6 +67,8 @@ namespace Tests
 			StageManager.ScriptStringTable = sm.EnumrateDirectoryScriptByKey("enemy").Concat(sm.EnumrateDirectoryScriptByKey("enemy\\boss")).ToArray();
 			ExpressionTreeMaker.MakeTargetInfoCache(typeof(Enemy));
 			ExpressionTreeMaker.MakeTargetInfoCache(typeof(Boss));
+			ExpressionTreeMaker.MakeTargetInfoCache(typeof(Laser));
+			sm.LoadFromDirectory("laser", typeof(Laser), Enemy.ScriptStringTable);
 			sm.LoadFromDirectory("stage", typeof(StageManager), StageManager.ScriptStringTable);
 			sm.LoadFromDirectory("enemy", typeof(Enemy), Enemy.ScriptStringTable, new[] { "dead" });
 			sm.LoadFromDirectory("enemy\\boss", typeof(Boss), Boss.ScriptStringTable);
@@ -144,6 +153,37 @@ namespace Tests
 			Assert.False(enemy.Existance);
 			Assert.Equal(4, Bullets().Length);
 			Assert.All(Bullets(), b => Assert.True(b.Velocity.Y < -1.5f));
+		}
+
+		[Fact]
+		public void APartWhoseDamageKillsItsParentDiesOnce()
+		{
+			MakeWorld();
+			var parent = _.STG.Enemys.Set("parent", 200, 100);
+			_.STG.Enemys.Update();
+			var kid = Enemies().Single(e => !ReferenceEquals(e, parent));
+			kid.Damage(10, false);
+			Assert.False(parent.Existance || kid.Existance);
+			Assert.Equal(4, Bullets().Length);
+		}
+
+		[Fact]
+		public void SpeedSetOnAStillEnemyLeavesItStill()
+		{
+			MakeWorld();
+			var enemy = _.STG.Enemys.Set("still", 200, 100);
+			_.STG.Enemys.Update();
+			Assert.Equal(Vector2.Zero, enemy.Velocity);
+		}
+
+		[Fact]
+		public void ALaserOfOnePointGivesItsTwoVertices()
+		{
+			MakeWorld();
+			var laser = new Laser();
+			laser.Set(new Vector2(200, 100), 0, 3, null, "short", 0, 0);
+			laser.Update();
+			Assert.Equal(2, laser.SetVertex(new VertexPositionColorTexture[2], 0));
 		}
 
 		[Fact]

@@ -66,6 +66,7 @@ namespace Tests
 				return false;
 			}, 3000));
 			Assert.True(before - _.STG.Ship.Life > 30);
+			Assert.All(_.STG.Ship.GetGaugeDeltaHistory(), d => Assert.True(double.IsFinite(d)));
 			Assert.True(host.RunUntil(() => _.STG.State == STGState.GameOver, 3000));
 			Assert.True(_.STG.Ship.Life <= 0);
 			host.Frames(45);

@@ -185,7 +185,7 @@ namespace ObdaDor.Onryo.Chara
 		{
 			Existance = false;
 			SetFlag();
-			Engine.Bullets.UnchainChildBullet(this);
+			UnchainChildBullet();
 			ReleaseChildren();
 		}
 
@@ -210,7 +210,8 @@ namespace ObdaDor.Onryo.Chara
 				// With pdamage at 0 a child never hurts its parent.
 				Parent.Damage(LifeRate * ParentDamageRate, neared);
 			}
-			if (Life <= 0)
+			// A parent killed by the forwarded damage has already extincted this child.
+			if (Life <= 0 && Existance)
 			{
 				Extinct(neared);
 			}

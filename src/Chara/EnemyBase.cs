@@ -319,14 +319,14 @@ namespace ObdaDor.Onryo.Chara
 		}
 
 		/// <summary>
-		/// Children are removed before DeadAction runs, and bullets are unchained only after it, so
-		/// DeadAction can still use them.
+		/// Children and bullets are removed only after DeadAction runs, so DeadAction can still use
+		/// them.
 		/// </summary>
 		public virtual void Extinct(bool neared) {
-			UnchainChildren();
 			//DeadActionを継承先で死亡時の動作を記述させる
 			//ここで、Rankを参照して死亡時のエフェクトを追加させる
 			DeadAction(neared);
+			UnchainChildren();
 			UnchainChildBullet();
 			if (BloodEffect != 0 && _.Config.BloodEffect == true) {
 				Engine.MakeEffect("blood", Position);

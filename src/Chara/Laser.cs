@@ -120,9 +120,9 @@ namespace ObdaDor.Onryo.Chara
 				array[ind2].TextureCoordinate.Y = texY;
 				//レーザーの繰り出し方向に合わせ法線ベクトルを取得
 				Vector2 ato;
-				if (i == length - 1) {
-					// The last point uses the previous segment, since no point follows it; length
-					// 1 would read index -1.
+				if (i == length - 1 && i > 0) {
+					// The last point uses the previous segment, since no point follows it; a single
+					// point uses the spare slot after it.
 					ato = Vector2.Normalize(Vertex[i] - Vertex[i - 1]);
 				} else {
 					ato = Vector2.Normalize(Vertex[i + 1] - Vertex[i]);

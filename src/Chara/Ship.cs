@@ -291,9 +291,9 @@ namespace ObdaDor.Onryo.Chara
 			var newGauge = new double[gauge.Length];
 			for (int i = 0; i < newGauge.Length; ++i)
 			{
-				// Rotates the ring buffer so element 0 is the slot at GaugeHistoryTopIndex and the
-				// rest follow in storage order.
-				newGauge[i] = gauge[(i + GaugeHistoryTopIndex) % newGauge.Length];
+				// Rotates the ring buffer so element 0 is the oldest sample, the one after
+				// GaugeHistoryTopIndex, and the newest comes last.
+				newGauge[i] = gauge[(i + GaugeHistoryTopIndex + 1) % newGauge.Length];
 			}
 			return newGauge;
 		}
@@ -309,8 +309,8 @@ namespace ObdaDor.Onryo.Chara
 			}
 			GaugeHistory[GaugeHistoryTopIndex] = Life;
 			// Stores the base-10 log of the change plus any overflow clipped since the last
-			// sample. Math.Log gives -Infinity for a zero change and NaN for a drop.
-			GaugeDeltaHistory[GaugeHistoryTopIndex] = Math.Log(Life - last + GaugeDeltaOver, 10);
+			// sample; a gain of 1 or less, no change or a drop stores 0.
+			GaugeDeltaHistory[GaugeHistoryTopIndex] = Math.Log(Math.Max(Life - last + GaugeDeltaOver, 1), 10);
 			GaugeDeltaOver = 0;
 		}
 

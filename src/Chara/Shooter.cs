@@ -194,7 +194,8 @@ namespace ObdaDor.Onryo.Chara {
 		[ScriptMember("speed")]
 		protected float _Speed {
 			get { return Velocity.Length(); }
-			set { Velocity = Vector2.Normalize(Velocity) * value; }
+			// A still character has no direction to scale, so it stays still.
+			set { if (Velocity != Vector2.Zero) Velocity = Vector2.Normalize(Velocity) * value; }
 		}
 
 		[ScriptMember("ac")]

@@ -174,7 +174,7 @@ namespace ObdaDor.Onryo.Engine {
             try {
                 var replaydata = File.ReadAllBytes(@"replay\tmp");
 
-                BinaryWriter writer = new BinaryWriter(File.OpenWrite(Path.Combine(ReplayPath, name)));
+                BinaryWriter writer = new BinaryWriter(File.Open(Path.Combine(ReplayPath, name), FileMode.Create, FileAccess.Write));
                 writer.Write(exheader.Score);
                 writer.Write(exheader.Arrival);
                 writer.Write(replaydata);

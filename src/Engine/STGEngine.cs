@@ -405,13 +405,16 @@ namespace ObdaDor.Onryo.Engine
 
 		void EndStage()
 		{
-			CharaManager.Clear();
-			BackGround.Clear();
+			// Both are still null when LoadContent fails.
+			if (CharaManager != null) CharaManager.Clear();
+			if (BackGround != null) BackGround.Clear();
 		}
 
 		public void EndGame()
 		{
 			EndStage();
+			RenderTarget.Dispose();
+			if (BackGround != null) BackGround.RenderTarget.Dispose();
 			if (onGameEnd != null)
 			{
 				onGameEnd(EndType.Gameover);

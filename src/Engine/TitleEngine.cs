@@ -83,6 +83,8 @@ namespace ObdaDor.Onryo.Engine {
             if (@_.History.MappoUnlock.CheckFirst()) Add(new NotificationWindow(NotificationType.UnlockMappo));
             if (@_.History.CustomUnlock.CheckFirst()) Add(new NotificationWindow(NotificationType.UnlockExtra));
             effect = new TitleEffectManager();
+            // Records the pad count so Update() only resets devices on a later change.
+            lastPadNumber = this.GetPadNumber();
             
             @_.Log("タイトル画面の生成に成功しました");
 
@@ -93,8 +95,8 @@ namespace ObdaDor.Onryo.Engine {
 
         #region public TitleEngine(ReplayManager rep, ExtraReplayHeader result)
         /// <summary>
-        /// Post-play entry: the replay save window is added after the optional post window, so with
-        /// Ask the post prompt is shown first and the save window only once it is closed.
+        /// Post-play entry: the replay save window is added after the optional post window, so it is
+        /// on top and shown first; with Ask the post prompt follows once it is closed.
         /// </summary>
         public TitleEngine(ReplayManager rep, ExtraReplayHeader result)
             : this() {
@@ -104,9 +106,6 @@ namespace ObdaDor.Onryo.Engine {
                 @_.Twitter.Post(TwitterPostWindow.CreatePostMessage(result));
             }
             SubWindow.AddLast(new ReplaySaveWindow(rep, result));
-
-            // Records the pad count so Update() only resets devices on a later change.
-            lastPadNumber = this.GetPadNumber();
         }
         #endregion
 

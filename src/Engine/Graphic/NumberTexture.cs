@@ -67,6 +67,7 @@ namespace ObdaDor.Onryo.Engine.Graphic {
             }
             if(number < 0) {
                 _.Log("Number Draw Exception:負数は対応していない\n number = " + number + "{x, y} = " + new Vector2(x, y));
+                return;
             }
 
 

@@ -30,8 +30,9 @@ namespace ObdaDor.Onryo.Engine.Status
 			buttons = _.Config.PadButtons;
 			keys = _.Config.KeyButtons;
 			lastPushedKey = new Keys[] { };
-			// Keys already held on opening are recorded so they aren't taken as new input.
+			// Keys and pad buttons already held on opening are recorded so they aren't taken as new input.
 			GetPushedKey();
+			GetPushedButton();
 		}
 
 		public override void Update()

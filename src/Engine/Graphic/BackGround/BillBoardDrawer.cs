@@ -63,7 +63,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 
 			// Four corners and two triangles per quad, drawn once for each billboard.
 			Device.DrawInstancedPrimitives(PrimitiveType.TriangleList, 0,
-				0, Binding.VertexBuffer.VertexCount,
+				0, BillIndexBuffer.VertexCount,
 				0, 2, Binding.VertexBuffer.VertexCount);
 		}
 	}
