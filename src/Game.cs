@@ -36,7 +36,7 @@ namespace ObdaDor.Onryo
 			_.Config = new Config.ConfigManager();
 			_.Config.Load();
 			_.Log("設定ファイルを読み込みました");
-			graphics = new GraphicsDeviceManager(this) { PreferredBackBufferWidth = 640, PreferredBackBufferHeight = 480 };
+			graphics = new GraphicsDeviceManager(this) { PreferredBackBufferWidth = MainWindow.WindowWidth, PreferredBackBufferHeight = MainWindow.WindowHeight };
 			defaultTimeSpan = TargetElapsedTime;
 			IsFixedTimeStep = true;
 			// While booting, updates run every 100 ms so the loader is polled ten times a second;
@@ -176,8 +176,7 @@ namespace ObdaDor.Onryo
 			// 初期化が済んだかを0.1sec毎に判定
 			if (loader != null)
 			{
-				var s = loader.Update();
-				if (s)
+				if (loader.Update())
 				{
 					loader = null;
 					TargetElapsedTime = defaultTimeSpan;
@@ -219,7 +218,7 @@ namespace ObdaDor.Onryo
 
 		int frame;
 
-		int t;
+		int lastTick;
 
 		double fps;
 
@@ -228,11 +227,11 @@ namespace ObdaDor.Onryo
 			frame++;
 			if (frame % 30 == 0)
 			{
-				var s = System.Environment.TickCount;
+				var tick = System.Environment.TickCount;
 				// Averages over 30 frames: 30 frames in 500 ms of TickCount gives 30000 / 500 = 60
 				// fps.
-				fps = 30000.0 / (s - t);
-				t = s;
+				fps = 30000.0 / (tick - lastTick);
+				lastTick = tick;
 			}
 		}
 

@@ -46,10 +46,10 @@ namespace ObdaDor.Onryo
 				@_.Log("ゲーム本体を起動開始");
 				try
 				{
-					using (Game hoge = new Game())
+					using (Game game = new Game())
 					{
 						@_.Log("Gameインスタンスの生成に成功");
-						hoge.Run();
+						game.Run();
 						@_.Log("正常終了しました");
 					}
 				}

@@ -15,8 +15,7 @@ namespace ObdaDor.Onryo
 		/// <returns></returns>
 		public static string ShipName( int i )
 		{
-			// Going through short matches the enum's underlying type; any other value throws.
-			switch( (ShipType)(short)i )
+			switch( (ShipType)i )
 			{
 				case ShipType.Masakado: return "Masakado";
 				case ShipType.Nanashi: return "Nanashi";
@@ -32,7 +31,7 @@ namespace ObdaDor.Onryo
 		/// <returns></returns>
 		public static string ShipNameJapanese( int i )
 		{
-			switch( (ShipType)(short)i )
+			switch( (ShipType)i )
 			{
 				case ShipType.Masakado: return "将門";
 				case ShipType.Nanashi: return "七死";
@@ -49,7 +48,7 @@ namespace ObdaDor.Onryo
 		public static string ShipName( ShipType i )
 		{
 			// Casting back to int lets both overloads share one table.
-			return ShipName( (int)(short)i );
+			return ShipName( (int)i );
 		}
 	}
 }

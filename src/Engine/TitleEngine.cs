@@ -194,11 +194,11 @@ namespace ObdaDor.Onryo.Engine {
             // mid width 320, each 20 pixels in from the edge.
             if (horizontal) {
                 drw(len, 240, (float)(Math.PI));
-                drw(640 - len, 240, 0);
+                drw(MainWindow.WindowWidth - len, 240, 0);
             }
             if (vertical) {
                 drw(320, len, (float)(Math.PI * -0.5));
-                drw(320, 480 - len, (float)(Math.PI * 0.5));
+                drw(320, MainWindow.WindowHeight - len, (float)(Math.PI * 0.5));
             }
         }
         #endregion
@@ -249,10 +249,10 @@ namespace ObdaDor.Onryo.Engine {
         /// Defaults place right-aligned text 5 pixels from the right edge and 20 from the bottom of
         /// a 640x480 screen.
         /// </summary>
-        public void DrawInformationText(string text, Color col, float x = 640 - 5, float y = 480 - 20) {
+        public void DrawInformationText(string text, Color col, float x = MainWindow.WindowWidth - 5, float y = MainWindow.WindowHeight - 20) {
             @_.Font.DrawStringRight(FontType.Info, text, new Vector2(x, y), col);
         }
-        public void DrawInformationText(string text, float x = 640 - 5, float y = 480 - 20) {
+        public void DrawInformationText(string text, float x = MainWindow.WindowWidth - 5, float y = MainWindow.WindowHeight - 20) {
             DrawInformationText(text, GetInformationColor(), x, y);
         }
 

@@ -26,7 +26,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
         /// <summary>
         /// エフェクトを表示するかを取得もしくは設定を行います．
         /// </summary>
-        private bool flag;
+        private bool visible;
 
         /// <summary>
         /// 仏塚のオーラエフェクトクラスを初期化します．
@@ -35,7 +35,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
         {
             this.texture = _.Texture.Effect["buddha_out"];
             this.position = new Vector2(200, 160);
-            this.flag = false;
+            this.visible = false;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
         {
             // Set restarts the pulse from zero, even if an earlier pulse is still showing.
             this.Count = 0;
-            this.flag = true;
+            this.visible = true;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
             // instance is kept and reused through Set.
             if (this.Count > 600)
             {
-                this.flag = false;
+                this.visible = false;
             }
 
             return false;
@@ -72,7 +72,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
         /// </summary>
         public override void Draw()
         {
-            if (!this.flag)
+            if (!this.visible)
             {
                 return;
             }

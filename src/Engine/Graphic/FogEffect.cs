@@ -60,7 +60,7 @@ namespace ObdaDor.Onryo.Engine.Graphic
             // color.
             _.Sprite.Draw(
                 this.tex,
-                new Rectangle(0, 0, 400, 480),
+                new Rectangle(0, 0, STGEngine.PlayWidth, STGEngine.PlayHeight),
                 null,
                 new Color(alpha, alpha, alpha, alpha));
         }

@@ -23,8 +23,8 @@ namespace ObdaDor.Onryo.Engine.Graphic
 
         public MetaBallManager()
         {
-            // 48000 = Width * Height (200 * 240), one entry per pixel.
-            data = new Color[48000];
+            // One entry per pixel.
+            data = new Color[Width * Height];
             items = new LinkedList<Metaball>();
             texture = new Texture2D(@_.Game.GraphicsDevice, Width, Height, false, SurfaceFormat.Color);
         }
@@ -119,8 +119,8 @@ namespace ObdaDor.Onryo.Engine.Graphic
         {
             // Falloff W / (d² + 1): at the centre the weight is W, and at distance 10 it is W/101.
             // The +1 avoids division by zero. Color clamps channels above 1.
-            float dist = Color.W / ((pos - Position).LengthSquared() + 1);
-            return new Color(dist * Color.X, dist * Color.Y, dist * Color.Z);
+            float weight = Color.W / ((pos - Position).LengthSquared() + 1);
+            return new Color(weight * Color.X, weight * Color.Y, weight * Color.Z);
         }
     }
 

@@ -79,10 +79,9 @@ namespace ObdaDor.Onryo.Engine.Graphic {
             digit = GetDigit(number, style, digit);
 
             // Drawing
-            int digitX;
             int drawY = (int)y;
             int digitNo;
-            int devide = 1;
+            int divisor = 1;
             // Drawing goes right to left, starting from the last slot.
             int drawX = (int)x + width * (digit - 1);
 
@@ -101,13 +100,12 @@ namespace ObdaDor.Onryo.Engine.Graphic {
                 } else {
 
                     // Decimal
-                    digitX = (number / (devide) % 10);
-                    digitNo = digitX;
+                    digitNo = number / divisor % 10;
 
                     DrawChara(drawX, drawY, digitNo, color, width, height);
-                    // devide only advances on digit slots, so separator and percent slots don't
+                    // divisor only advances on digit slots, so separator and percent slots don't
                     // skip a digit.
-                    devide *= 10;
+                    divisor *= 10;
                 }
 
                 drawX -= width;
@@ -135,11 +133,11 @@ namespace ObdaDor.Onryo.Engine.Graphic {
             Draw(pos.X - len * width / 2, pos.Y - height / 2, number, color, style, height, digit);
         }
 
-        void DrawChara(int x, int y, int num, Color color, int width, int height) {
+        void DrawChara(int x, int y, int cell, Color color, int width, int height) {
             _.Sprite.Draw(
                 Texture,
                 new Rectangle(x, y, width, height),
-                SourceRect[num],
+                SourceRect[cell],
                 color
             );
         }

@@ -89,7 +89,7 @@ namespace ObdaDor.Onryo.Engine.Status
 
             this.Selecter.Update();
 
-            if (this.Count > 3)
+            if (this.IsAcceptInput())
             {
                 if (this.Input.A.JustPush)
                 {

@@ -58,7 +58,7 @@ namespace ObdaDor.Onryo.Engine.Status
 			Selecter.Update();
 			// Input is ignored for the first few frames so the press that opened this window
 			// doesn't also confirm or cancel it.
-			if (Count > 3)
+			if (IsAcceptInput())
 			{
 				if (Input.B.JustPush)
 				{

@@ -133,8 +133,7 @@ namespace ObdaDor.Onryo.Engine.Status
             this.indexSelecter.Update();
             this.pageSelecter.Update();
 
-            // This has the same three-update delay as IsAcceptInput.
-            if (this.Count > 3)
+            if (this.IsAcceptInput())
             {
                 if (this.Input.A.JustPush)
                 {

@@ -119,7 +119,7 @@ namespace ObdaDor.Onryo.Engine.Status
                 {
                     // The defaults are 50000, 40000 down to 10000 for ranks 0 to 4. A partial read
                     // is overwritten completely.
-                    assignScore((i, j, k) => ((5 - k) * 10000));
+                    assignScore((i, j, k) => ((Ranks - k) * 10000));
                 }
             }
             finally
@@ -160,16 +160,16 @@ namespace ObdaDor.Onryo.Engine.Status
             }
             else
             {
-                int ship2 = (int)ship;
-                int dif2 = (int)dif;
+                int shipIndex = (int)ship;
+                int difficultyIndex = (int)dif;
 
                 // フィールドを移動して挿入
                 for (int i = this.HighScores.GetLength(2) - 1; i >= rank + 1; i--)
                 {
-                    this.HighScores[dif2, ship2, i] = this.HighScores[dif2, ship2, i - 1];
+                    this.HighScores[difficultyIndex, shipIndex, i] = this.HighScores[difficultyIndex, shipIndex, i - 1];
                 }
 
-                this.HighScores[dif2, ship2, rank] = score;
+                this.HighScores[difficultyIndex, shipIndex, rank] = score;
             }
 
             this.SaveScore();
@@ -188,7 +188,7 @@ namespace ObdaDor.Onryo.Engine.Status
                     // OpenWrite does not truncate the file, but the data is always the same
                     // length, so the old contents are fully overwritten.
                     writer = new BinaryWriter(
-                        File.OpenWrite("score.dat"));
+                        File.OpenWrite(this.ScoreFilePath));
 
                     for (int i = 0; i < this.HighScores.GetLength(0); i++)
                     {
@@ -220,15 +220,15 @@ namespace ObdaDor.Onryo.Engine.Status
         /// <returns>ハイスコアに含まれていない場合 5が返されます</returns>
         private int GetRank(double score, ShipType ship, Difficulty dif)
         {
-            int rank = 5;
-            int ship2 = (int)ship;
+            int rank = Ranks;
+            int shipIndex = (int)ship;
 
             // 低いほうから挿入比較
             for (int i = this.HighScores.GetLength(2) - 1; i >= 0; i--)
             {
                 // The scan ends at the highest slot the score beats, so a tie goes below the
                 // existing entry.
-                if (score > this.HighScores[(int)dif, ship2, i])
+                if (score > this.HighScores[(int)dif, shipIndex, i])
                 {
                     rank = i;
                 }

@@ -32,7 +32,7 @@ namespace ObdaDor.Onryo.Engine.Status
 
             // Input is ignored for the first frames after opening, so the press that opened the
             // window does not also act on it.
-            if (Count > 3)
+            if (IsAcceptInput())
             {
                 if (Input.B.JustPush)
                 {
@@ -99,15 +99,11 @@ namespace ObdaDor.Onryo.Engine.Status
 
             int line = 0;
 
-            double s;
-
             // Each high score goes on its own row, 60 pixels apart from y = 90; the third row sits
             // at 210.
-            foreach (double highScore in score.GetHighScores((Difficulty)DifficultySelecter.Index, (ShipType)(short)ShipSelecter.Index))
+            foreach (double highScore in score.GetHighScores((Difficulty)DifficultySelecter.Index, (ShipType)ShipSelecter.Index))
             {
-                s = highScore;
-
-                @_.Font.DrawString(FontType.Big, ScoreManager.ScoreToStringFixed(s) + "点", new Vector2(30, 90 + line * 60), Color.White);
+                @_.Font.DrawString(FontType.Big, ScoreManager.ScoreToStringFixed(highScore) + "点", new Vector2(30, 90 + line * 60), Color.White);
 
                 line++;
             }

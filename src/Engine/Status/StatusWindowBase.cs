@@ -55,7 +55,7 @@ namespace ObdaDor.Onryo.Engine.Status
         {
             // The first three updates after opening ignore input, so the key press that opened the
             // window does not act on it again.
-            return this.Count > 3;
+            return this.Count > TitleEngine.InputWaitTime;
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace ObdaDor.Onryo.Engine.Status
             Selecter.Update();
             // Input is ignored for the first few frames, so a button press that opened the window
             // cannot also confirm or cancel it.
-            if (Count > 3)
+            if (IsAcceptInput())
             {
                 if (Input.A.JustPush)
                 {
@@ -190,11 +190,11 @@ namespace ObdaDor.Onryo.Engine.Status
 
         void DrawNormal()
         {
-            var array = new[] { Message(1), Message(2) };
+            var choices = new[] { Message(1), Message(2) };
             _.Font.DrawString(FontType.Middle, Message(0), new Vector2(40, 100), Color.White);
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < choices.Length; i++)
             {
-                _.Font.DrawString(FontType.Middle, array[i], new Vector2(100 + i * 80, 200),
+                _.Font.DrawString(FontType.Middle, choices[i], new Vector2(100 + i * 80, 200),
                     TitleEngine.SelectionColor(i == Selecter.Index, true));
             }
 

@@ -170,12 +170,12 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 		/// <summary>
 		/// 作る
 		/// </summary>
-		/// <param name="main">ステージ名</param>
+		/// <param name="stageName">ステージ名</param>
 		/// <param name="number">ステージ番号</param>
-		private void Create( string main , int number)
+		private void Create( string stageName , int number)
         {
-            var b = new BackGroundGenerator();
-            var data = b.Generate( main );
+            var generator = new BackGroundGenerator();
+            var data = generator.Generate( stageName );
 
 			// Each higher level falls through to the lower ones, so Heavy gets everything, Normal
 			// adds ground and billboards to Lite, and None keeps only the camera.

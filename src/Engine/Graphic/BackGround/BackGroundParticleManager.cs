@@ -91,7 +91,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
             }
 
             // Disabling only stops particle types; makers already queued from a previous stage
-            // remain until Clear or until their Update returns true.
+            // remain until Clear or until their Update returns false.
             ScriptEffect.SetAllParticleEnable(false);
             switch (number)
             {

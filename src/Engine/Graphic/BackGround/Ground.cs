@@ -55,14 +55,14 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 		/// <param name="center"></param>
 		/// <param name="width"></param>
 		/// <param name="height"></param>
-		/// <param name="tex"></param>
-		void SetVertex(Vector3 center, float width, float height, float tex)
+		/// <param name="uvScale"></param>
+		void SetVertex(Vector3 center, float width, float height, float uvScale)
 		{
-			// Width and height become half extents; tex doubles, so UV equals the full size times
-			// the original tex. For example, width 100 with tex 0.5 gives U up to 50.
+			// Width and height become half extents; uvScale doubles, so UV equals the full size times
+			// the original uvScale. For example, width 100 with uvScale 0.5 gives U up to 50.
 			width *= 0.5f;
 			height *= 0.5f;
-			tex *= 2;
+			uvScale *= 2;
 
 			// The quad is flat in XZ at the center's Y; vertex order matches indices 0,1,2 and
 			// 0,2,3.
@@ -73,13 +73,13 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 						new Vector2(0, 0)),
 					new VertexPositionTexture(
 						center + new Vector3(width, 0, height),
-						new Vector2(0, tex * height)),
+						new Vector2(0, uvScale * height)),
 					new VertexPositionTexture(
 						center + new Vector3(-width, 0, height),
-						new Vector2(tex * width, tex * height)),
+						new Vector2(uvScale * width, uvScale * height)),
 					new VertexPositionTexture(
 						center + new Vector3(-width, 0, -height),
-						new Vector2(tex * width, 0))});
+						new Vector2(uvScale * width, 0))});
 		}
 
 		/// <summary>
@@ -88,11 +88,11 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 		/// <param name="center"></param>
 		/// <param name="size"></param>
 		/// <param name="normal"></param>
-		/// <param name="tex"></param>
-		void SetVertex(Vector3 center, Vector2 size, Vector3 normal, float tex)
+		/// <param name="uvScale"></param>
+		void SetVertex(Vector3 center, Vector2 size, Vector3 normal, float uvScale)
 		{
 			size *= 0.5f;
-			tex *= 2;
+			uvScale *= 2;
 			normal.Normalize();
 
 			// u is perpendicular to the normal. If the normal is parallel to Left the cross
@@ -110,14 +110,14 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 
 			// This gives unit corners (0,0),(0,1),(1,1),(1,0), matching the winding of the index
 			// buffer.
-			var mat = new[] { 0, 0, 1, 1 }.Zip(new[] { 0, 1, 1, 0 }, (x, y) => new Vector2(x, y));
+			var corners = new[] { 0, 0, 1, 1 }.Zip(new[] { 0, 1, 1, 0 }, (x, y) => new Vector2(x, y));
 
-			var work = mat.Select(p =>
+			var vertices = corners.Select(p =>
 				 new VertexPositionTexture(
 					 u * (p.X * 2 - 1) * size.X + v * (p.Y * 2 - 1) * size.Y + center,
-					 p * size * tex)).ToArray();
+					 p * size * uvScale)).ToArray();
 
-			vertex.SetData(work);
+			vertex.SetData(vertices);
 		}
 
 		/// <summary>

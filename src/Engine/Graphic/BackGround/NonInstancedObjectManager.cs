@@ -83,9 +83,9 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
 			}
 		}
 
-		void DrawModel(Model m) {
-			foreach (var item in m.Meshes) {
-				foreach (var mpart in item.MeshParts) {
+		void DrawModel(Model model) {
+			foreach (var mesh in model.Meshes) {
+				foreach (var mpart in mesh.MeshParts) {
 					Device.SetVertexBuffer(mpart.VertexBuffer, mpart.VertexOffset);
 					Device.Indices = mpart.IndexBuffer;
 					// Only the texture is taken from each part's BasicEffect; all other shading
