@@ -26,12 +26,12 @@ namespace ObdaDor.Onryo.Chara
             this.vertexData = new VertexPositionColorTexture[4];
 
             // The signs give the four corners U = 1, 1, 0, 0 across the ray's width.
-            int[] c = new int[] { 1, 1, -1, -1 };
+            int[] signs = new int[] { 1, 1, -1, -1 };
 
-            for (int i = 0; i < c.Length; i++)
+            for (int i = 0; i < signs.Length; i++)
             {
                 this.vertexData[i].Color = Color.White;
-                this.vertexData[i].TextureCoordinate.X = ((c[i] * 0.5f) + 0.5f);
+                this.vertexData[i].TextureCoordinate.X = ((signs[i] * 0.5f) + 0.5f);
             }
 
             // エフェクトの読み込み

@@ -133,7 +133,7 @@ namespace ObdaDor.Onryo.Chara
 		private Action BombUpdate;
 
 		/// <summary>
-		/// Public constant; not read by any code shown here.
+		/// 撃ち返しを封じる距離．これより近くで倒した敵は撃ち返しません．
 		/// </summary>
 		public readonly float RevengeSeal = 140f;
 
@@ -334,7 +334,7 @@ namespace ObdaDor.Onryo.Chara
 			{
 				if (Existance)
 				{
-					Engine.UnlockPlayAchievement(GaugeGetTime);
+					Engine.UnlockPlayAchievement(10);
 				}
 				Engine.GameOver();
 			}
@@ -548,7 +548,7 @@ namespace ObdaDor.Onryo.Chara
 			Life -= NearCost;
 			PlaySound(SoundEffect.HitNear);
 
-			if (NearEnemy.Count >= GaugeGetTime)
+			if (NearEnemy.Count >= 10)
 			{
 				Engine.UnlockPlayAchievement(14);
 			}
@@ -569,12 +569,12 @@ namespace ObdaDor.Onryo.Chara
 		/// </summary>
 		protected void SetNearEnemy()
 		{
-			float radius = (NearAttackRange * NearAttackRange);
+			float radiusSquared = (NearAttackRange * NearAttackRange);
 			NearEnemy.Clear();
 
 			foreach (EnemyBase enemy in @_.STG.Enemys.ActiveAllEnemy().Where(i => i.NearEnable))
 			{
-				if ((Position - enemy.Position).LengthSquared() <= radius)
+				if ((Position - enemy.Position).LengthSquared() <= radiusSquared)
 				{
 					NearEnemy.Add(enemy);
 				}
@@ -696,14 +696,14 @@ namespace ObdaDor.Onryo.Chara
 		{
 			// The ship flashes red when life is below one hit's damage, and flashes faster when a
 			// bomb is also unaffordable.
-			bool DecLowLife = Life < LifeMax * LifeDecDamage;
-			bool bombEnable = Life < LifeMax * LifeDecBomb;
+			bool lowLife = Life < LifeMax * LifeDecDamage;
+			bool bombDisabled = Life < LifeMax * LifeDecBomb;
 
-			if (DecLowLife)
+			if (lowLife)
 			{
 				BlinkCounter++;
 
-				if (BlinkCounter % 30 < 8 || (BlinkCounter % 15 < 10 && bombEnable))
+				if (BlinkCounter % 30 < 8 || (BlinkCounter % 15 < 10 && bombDisabled))
 				{
 					DrawColor = new Color(0.8f, 0.3f, 0.3f);
 				}
@@ -931,12 +931,12 @@ namespace ObdaDor.Onryo.Chara
 		/// <summary>
 		/// アイテムを取得して処理を行います．
 		/// </summary>
-		/// <param name="i">取得したアイテム</param>
-		private void GetItem(Item i)
+		/// <param name="item">取得したアイテム</param>
+		private void GetItem(Item item)
 		{
-			i.Existance = false;
-			GetGauge(i.Gauge);
-			GetRank(i.Rank);
+			item.Existance = false;
+			GetGauge(item.Gauge);
+			GetRank(item.Rank);
 		}
 	}
 }

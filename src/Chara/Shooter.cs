@@ -92,10 +92,10 @@ namespace ObdaDor.Onryo.Chara {
 			ang = MathHelper.ToRadians(ang);
 
 			// スクリプトカスタム用パラメータの変換
-			string s = this.LookUp(script);
+			string scriptName = this.LookUp(script);
 			// The script and bullet type arrive as table indices. NaN yields null, which means the
 			// default.
-			string c = this.LookUp(type);
+			string bulletName = this.LookUp(type);
 
 			// 他の単位を隠す（利便性）
 			if(!MathUtil.IsNan(away)) { way = away; }
@@ -105,19 +105,19 @@ namespace ObdaDor.Onryo.Chara {
 				// without width fires a ring. Both way and width fire a fan. The "all" option
 				// replaces way.
 				if(MathUtil.IsNan(way)) {	// 単発～
-					Fire(ang, vel, x, y, se, c, s);
+					Fire(ang, vel, x, y, se, bulletName, scriptName);
 				} else if(MathUtil.IsNan(width)) {	// 円状～
-					FireAll(ang, vel, (int)way, x, y, se, ne, c, s);
+					FireAll(ang, vel, (int)way, x, y, se, ne, bulletName, scriptName);
 				} else {	// 扇状～
-					FireWay(ang, vel, (int)way, MathHelper.ToRadians(width), x, y, se, ne, c, s);
+					FireWay(ang, vel, (int)way, MathHelper.ToRadians(width), x, y, se, ne, bulletName, scriptName);
 				}
 			} else {	// 加速～
 				if(MathUtil.IsNan(way)) {	// 直線～
-					FireLine(ang, vel, len, min, x, y, se, ne, c, s);
+					FireLine(ang, vel, len, min, x, y, se, ne, bulletName, scriptName);
 				} else if(MathUtil.IsNan(width)) {	// 円柱～
-					FireAllFan(ang, vel, (int)way, len, min, x, y, se, ne, c, s);
+					FireAllFan(ang, vel, (int)way, len, min, x, y, se, ne, bulletName, scriptName);
 				} else {	// 扇柱状～
-					FireFan(ang, vel, (int)way, MathHelper.ToRadians(width), len, min, x, y, se, ne, c, s);
+					FireFan(ang, vel, (int)way, MathHelper.ToRadians(width), len, min, x, y, se, ne, bulletName, scriptName);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ namespace ObdaDor.Onryo.Chara {
 			OptionName = new string[]{"way", "arg", "ne"}, 
 			OptionArgNum = new int[]{2, 2, 1})]
 		protected void _Laser(float ang, float spd, float script, float way, float width, float a0, float a1, float ne) {
-			string s = LookUp(script);
+			string scriptName = LookUp(script);
 			a0 = MathUtil.ValueOr0(a0);
 			a1 = MathUtil.ValueOr0(a1);
 			// The number effect defaults to RankEffect. Laser speed always uses RankEffect,
@@ -135,11 +135,11 @@ namespace ObdaDor.Onryo.Chara {
 			if(MathUtil.IsNan(ne)) { ne = RankEffect; }
 			float a = MathHelper.ToRadians(ang);
 			if(MathUtil.IsNan(way)) {
-				FireLaser(a, spd, s, a0, a1);
+				FireLaser(a, spd, scriptName, a0, a1);
 			} else if(!MathUtil.IsNan(width)) {
-				FireLaserWay(a, spd, s, way, MathHelper.ToRadians(width), a0, a1, ne);
+				FireLaserWay(a, spd, scriptName, way, MathHelper.ToRadians(width), a0, a1, ne);
 			} else {
-				FireLaserAll(a, spd, s, way, a0, a1, ne);
+				FireLaserAll(a, spd, scriptName, way, a0, a1, ne);
 			}
 		}
 
@@ -225,7 +225,7 @@ namespace ObdaDor.Onryo.Chara {
 		// ステートが変更されたかどうかを判定（派生クラスのスクリプト用）
 		private bool StateChanged() {
 			// StateFrame 0 means the script's current state has just begun.
-			return Script != null && ((SimpleEnvironment)Script.Environment).StateFrame == 0;
+			return Script != null && Script.Environment.StateFrame == 0;
 		}
 
 		// 表示画面外に消えたら死ぬか
@@ -285,8 +285,7 @@ namespace ObdaDor.Onryo.Chara {
 		protected float Aim(float x, float y, float v) {
 			// If the ship has no vertical speed, the bullet aims straight at it.
 			if(_.STG.Ship.Velocity.Y == 0) { return GetShip(x, y); }
-			float sin = 0;
-			sin = MathUtil.Sin(GetShip(x, y) - MathHelper.Pi - Engine.Ship.Velocity.X) * Engine.Ship.Velocity.Y / v;
+			float sin = MathUtil.Sin(GetShip(x, y) - MathHelper.Pi - Engine.Ship.Velocity.X) * Engine.Ship.Velocity.Y / v;
 			return (float)Math.Asin(sin) + GetShip(x, y);
 		}
 
@@ -514,10 +513,10 @@ namespace ObdaDor.Onryo.Chara {
 				arg_ang = ang - Math.PI - arg_rad / 2;
 			LaserLoop(way2, spd, arg_ang, arg_rad, script, a0, a1);
 		}
-		private void LaserLoop(int way, float spd, double a, double sangle, string script, float a0, float a1) {
+		private void LaserLoop(int way, float spd, double angle, double step, string script, float a0, float a1) {
 			for(int i = 0; i < way; i++) {
-				SetLaser(spd, (float)a, script, a0, a1);
-				a += sangle;
+				SetLaser(spd, (float)angle, script, a0, a1);
+				angle += step;
 			}
 		}
 	}

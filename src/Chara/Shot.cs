@@ -142,7 +142,7 @@ namespace ObdaDor.Onryo.Chara
 					Cost = 0.00f;
 					Rank = -0.0025f;
 					SetCircle(1);
-					Scale = Radius / (float)120;
+					Scale = Radius / 120;
 					SetTexture(@_.Texture.Ship["sbom1"]);
 					UpdateAction = MasakadoBomStrUpdate;
 					// The radius grows by Value, which drops 0.12 each frame. It grows for 60

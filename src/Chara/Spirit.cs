@@ -95,15 +95,14 @@ namespace ObdaDor.Onryo.Chara
 
 		public override void Draw()
 		{
-			int i;
-			float n = 0.3f;
-			Texture.Draw( Position , color , float.NaN , n );
-			for( i = 0; i < positions.Length; i++ )
+			float scale = 0.3f;
+			Texture.Draw( Position , color , float.NaN , scale );
+			for( int i = 0; i < positions.Length; i++ )
 			{
 				// Trail sizes grow from 0.05 toward 0.3 by index, so the newest points are drawn
 				// largest.
-				float nc = HomingAngle + 0.3f * i / positions.Length;
-				Texture.Draw( positions.LastPos[i] , color , float.NaN , nc );
+				float trailScale = 0.05f + 0.3f * i / positions.Length;
+				Texture.Draw( positions.LastPos[i] , color , float.NaN , trailScale );
 			}
 		}
 

@@ -248,30 +248,29 @@ namespace Config
 
         private void SaveAll(XElement parent)
         {
-            var f = GetItems();
-            foreach (var i in f)
+            var properties = GetItems();
+            foreach (var property in properties)
             {
-                WriteValue(parent, i.Name, i.GetValue(this, null));
+                WriteValue(parent, property.Name, property.GetValue(this, null));
             }
         }
         private void LoadAll(XElement parent)
         {
-            var f = GetItems();
-            object o; 
-            foreach (var i in f)
+            var properties = GetItems();
+            foreach (var property in properties)
             {
-                o = GetValue(i.PropertyType, parent, i.Name);
+                object value = GetValue(property.PropertyType, parent, property.Name);
                 // int and bool parsing never returns null. A missing element instead makes Element
                 // return null, and reading Value on it throws. Either way Load falls back to
                 // defaults.
-                if (o == null)
+                if (value == null)
                 {
                     throw new Exception("設定ファイルに項目が存在しない?");
                 }
                 // Properties are set in sequence, so a failure partway leaves earlier values
                 // loaded. Load then overwrites the properties SetDefault assigns with their
                 // defaults.
-                i.SetValue(this, o, null);
+                property.SetValue(this, value, null);
             }
         }
 

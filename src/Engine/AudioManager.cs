@@ -61,14 +61,14 @@ namespace ObdaDor.Onryo.Engine
 			// Config volumes are 0 to 100 and are scaled to 0 to 1, so 80 becomes 0.8.
 			this.Engine.GetCategory("Music").SetVolume((int)@_.Config.VolumeBGM / 100f);
 
-			var s = new Action<string>(i =>
+			var setSeVolume = new Action<string>(category =>
 			{
-				this.Engine.GetCategory(i).SetVolume((int)@_.Config.VolumeSE / 100f);
+				this.Engine.GetCategory(category).SetVolume((int)@_.Config.VolumeSE / 100f);
 			});
 
 			// Sound-effect volume is applied to both of these categories.
-			s("Default");
-			s("Destroy");
+			setSeVolume("Default");
+			setSeVolume("Destroy");
 		}
 
 		private WaveBank LoadWave(string name)

@@ -85,15 +85,15 @@ namespace ObdaDor.Onryo.Engine
 					 0 );
 				}
 
-				float a;
+				float alpha;
 				// The logo fades in linearly over 30 frames, for example count 15 gives alpha 0.5.
-				if( count > 30 ) a = 1;
-				else a = count / 30f;
+				if( count > 30 ) alpha = 1;
+				else alpha = count / 30f;
 
 				@_.Sprite.Draw(
 				logo ,
 				new Vector2( 165 , 84 ) ,
-				 Color.White * a );
+				 Color.White * alpha );
 
 				@_.Sprite.End();
 			}

@@ -66,8 +66,8 @@ namespace ObdaDor.Onryo.Engine
 			{
 				// Each byte is XORed with one key; applying the same XOR again restores the text,
 				// so the same routine is used for reading.
-				var txt = Encoding.UTF8.GetBytes(File.ReadAllText(item + ".txt"));
-				File.WriteAllBytes(item + ".dat", txt.Select(i => (byte)(i ^ CryptKey)).ToArray());
+				var bytes = Encoding.UTF8.GetBytes(File.ReadAllText(item + ".txt"));
+				File.WriteAllBytes(item + ".dat", bytes.Select(i => (byte)(i ^ CryptKey)).ToArray());
 			}
 		}
 
@@ -111,7 +111,7 @@ namespace ObdaDor.Onryo.Engine
 
 			// Reversing before Aggregate joins the lines in their original order, separated by
 			// five spaces; an empty roll.txt makes Aggregate throw.
-			staff = File.ReadAllLines(Path + "roll.txt").Reverse().Aggregate((src, dst) => dst + "     " + src);
+			staff = File.ReadAllLines(Path + "roll.txt").Reverse().Aggregate((joined, line) => line + "     " + joined);
 		}
 
 		/// <summary>
@@ -166,7 +166,7 @@ namespace ObdaDor.Onryo.Engine
 			@_.Font.DrawString(
 				FontType.Ending,
 				staff,
-				new Vector2(Math.Max(640 - count * 2, -2120), 430),
+				new Vector2(Math.Max(MainWindow.WindowWidth - count * 2, -2120), 430),
 				Color.White);
 
 			@_.Sprite.End();

@@ -64,9 +64,9 @@ namespace ObdaDor.Onryo.Engine
         /// </summary>
         public Field()
         {
-            this.DrawFrame = new FloatRectangle(30, 0, 400, 480);
-            this.RealField = new FloatRectangle(0, 0, 400, 480);
-            this.DrawArea = new FloatRectangle(0, 0, 400, 480);
+            this.DrawFrame = new FloatRectangle(30, 0, STGEngine.PlayWidth, STGEngine.PlayHeight);
+            this.RealField = new FloatRectangle(0, 0, STGEngine.PlayWidth, STGEngine.PlayHeight);
+            this.DrawArea = new FloatRectangle(0, 0, STGEngine.PlayWidth, STGEngine.PlayHeight);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace ObdaDor.Onryo.Engine
 		public FontManager() {
 			// Array size follows the enum, so a new FontType gets a slot but stays null until
 			// loaded.
-			items = new SpriteFont[(int)System.Enum.GetValues(typeof(FontType)).Length];
+			items = new SpriteFont[System.Enum.GetValues(typeof(FontType)).Length];
 			Load(FontType.Small, "small");
 			Load(FontType.Middle, "middle");
 			Load(FontType.Info, "information");

@@ -189,13 +189,13 @@ namespace ObdaDor.Onryo.Engine
 		}
 
 		/// <summary>
-		/// Brighter stages and brighter settings lower the aura. For example, stage 60 and
-		/// brightness 100 give (1 - 0.6) * 8 = 3.2, times (Vibrate + 1). The product stage * bright
+		/// Brighter stages and brighter settings lower the aura. For example, stage brightness 60
+		/// and brightness 100 give (1 - 0.6) * 8 = 3.2, times (Vibrate + 1). The product of the two
 		/// must stay under 10000 to keep alpha positive.
 		/// </summary>
-		private Vector4 GetBulletAuraColor(int stage, int bright)
+		private Vector4 GetBulletAuraColor(int stageBrightness, int configBrightness)
 		{
-			float alpha = (1f - stage * bright * 0.0001f) * 8 * (Masa.Util.MathUtil.Vibrate(this.count, 30f, 0.5f) + 1f);
+			float alpha = (1f - stageBrightness * configBrightness * 0.0001f) * 8 * (Masa.Util.MathUtil.Vibrate(this.count, 30f, 0.5f) + 1f);
 			return new Vector4(0.2f * alpha, 0.08f * alpha, 0.25f * alpha, 8f);
 		}
 

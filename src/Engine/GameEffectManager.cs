@@ -54,7 +54,7 @@ namespace ObdaDor.Onryo.Engine
             this.ship = sh;
             InitScriptEffect(@_.STG.Script);
             // 400x480 matches the size this blur is built for; draws outside it are clipped.
-            Blur = new BlurEffect(400, 480);
+            Blur = new BlurEffect(STGEngine.PlayWidth, STGEngine.PlayHeight);
         }
 
         public void MakeGeneralEffect(GeneralEffectBase effect)

@@ -21,7 +21,7 @@ namespace ObdaDor.Onryo.Engine
 		/// <summary>
 		/// ゲームデータを読み込み済みならゲームデータのScriptManager・そうでない場合はnullを返す
 		/// </summary>
-		public ScriptManager CashedScript { get; private set; }
+		public ScriptManager CachedScript { get; private set; }
 
 		public bool GameDataLoaded { get; private set; }
 
@@ -50,8 +50,7 @@ namespace ObdaDor.Onryo.Engine
 		{
 			get
 			{
-				var t = titleState;
-				return t;
+				return titleState;
 			}
 			set
 			{
@@ -93,11 +92,11 @@ namespace ObdaDor.Onryo.Engine
 			LoadGameData();
 		}
 
-		private void LoadScriptCash()
+		private void LoadScriptCache()
 		{
-			CashedScript = new ScriptManager(@"data/script/");
-			CashedScript.LoadPackedScript(@"data/script.dat");
-			new ScriptLoader(CashedScript).LoadPlayScript();
+			CachedScript = new ScriptManager(@"data/script/");
+			CachedScript.LoadPackedScript(@"data/script.dat");
+			new ScriptLoader(CachedScript).LoadPlayScript();
 			_.Log("スクリプトの読み込みに成功しました");
 		}
 
@@ -109,7 +108,7 @@ namespace ObdaDor.Onryo.Engine
 			_.Log("モデルデータを読み込みます");
 			_.Model = new ModelManager();
 			_.Log("モデルデータ読み込み成功");
-			LoadScriptCash();
+			LoadScriptCache();
 			GameDataLoaded = true;
 		}
 
@@ -152,8 +151,7 @@ namespace ObdaDor.Onryo.Engine
 
 		public void BeginDemo()
 		{
-			var s = DemoPlayer.Begin();
-			if (s) IsDemo = true;
+			if (DemoPlayer.Begin()) IsDemo = true;
 		}
 
 		public void NormalGameEnd(ReplayManager rep, ExtraReplayHeader result)
@@ -229,7 +227,7 @@ namespace ObdaDor.Onryo.Engine
 			if (Mode == GameMode.STG)
 			{
 				_.Sprite.Begin();
-				_.Font.DrawStringRight(FontType.Small, _.Game.FPS.ToString("00.00fps"), new Vector2(640, 460), Color.White);
+				_.Font.DrawStringRight(FontType.Small, _.Game.FPS.ToString("00.00fps"), new Vector2(MainWindow.WindowWidth, 460), Color.White);
 				_.Sprite.End();
 			}
 

@@ -110,31 +110,31 @@ namespace ObdaDor.Onryo.Engine
             // Fill height in pixels, proportional to life. Example: Life 50 of LifeMax 100 gives
             // 229. The source rectangle is taken from the bottom of the texture so the gauge
             // empties from the top.
-            int Y = (int)(RHeight * _.STG.Ship.Life / _.STG.Ship.LifeMax);
+            int fillHeight = (int)(RHeight * _.STG.Ship.Life / _.STG.Ship.LifeMax);
 
-            var l = new Rectangle(0, RHeight - Y, 12, Y);
-            var l2 = new Rectangle(x + 4, RHeight - Y + 17, 12, Y);
-            _.Sprite.Draw(_.Texture.Game["gauge"], l2, l, Color.White);
+            var source = new Rectangle(0, RHeight - fillHeight, 12, fillHeight);
+            var destination = new Rectangle(x + 4, RHeight - fillHeight + 17, 12, fillHeight);
+            _.Sprite.Draw(_.Texture.Game["gauge"], destination, source, Color.White);
             // The sprite batch is ended and restarted twice so the overlay uses mulBlend. It then
             // resumes alpha blending, which the caller's batch is assumed to already be in.
             _.Sprite.End();
             _.Sprite.Begin(SpriteSortMode.Deferred, mulBlend);
-            int yy = ((int)gaugeY) % 480;
-            _.Sprite.Draw(_.Texture.Game["gauge_blend"], l2, new Rectangle(0, yy, 12, Y), Color.White);
+            int overlayY = ((int)gaugeY) % 480;
+            _.Sprite.Draw(_.Texture.Game["gauge_blend"], destination, new Rectangle(0, overlayY, 12, fillHeight), Color.White);
             _.Sprite.End();
             _.Sprite.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             _.Sprite.Draw(_.Texture.Game["lifegauge"],
                 new Vector2(x, 0), Color.White);
 
-            float cc = GaugeGetCount / 20.0f;
+            float blue = GaugeGetCount / 20.0f;
             _.Sprite.Draw(_.Texture.Game["lifechar"],
                 new Vector2(x + 1, 1),
-                new Color(1, 1, cc));
+                new Color(1, 1, blue));
 
             // Clamped at 0 so a negative life never prints a minus percentage.
-            string dig = Math.Max(0, (int)(100 * _.STG.Ship.Life / _.STG.Ship.LifeMax)).ToString();
+            string percentText = Math.Max(0, (int)(100 * _.STG.Ship.Life / _.STG.Ship.LifeMax)).ToString();
             var col = new Color(212, 197, 31);
-            _.Font.DrawStringCenter(FontType.Life, dig, new Vector2(x + 53, 397), col);
+            _.Font.DrawStringCenter(FontType.Life, percentText, new Vector2(x + 53, 397), col);
             _.Font.DrawStringCenter(FontType.Life, "％", new Vector2(x + 53, 420), col);
         
         }

@@ -19,20 +19,18 @@ namespace ObdaDor.Onryo.Engine {
                 Vector2 pos = center - HalfVector;
                 _.Sprite.Draw(this.Texture, pos, Rect[index], col);
             } else {
-                Vector2 pos = center;
                 if(float.IsNaN(angle))
                     angle = 0F;
-                _.Sprite.Draw(this.Texture, pos, Rect[index], col, angle, HalfVector, rate, SpriteEffects.None, 0F);
+                _.Sprite.Draw(this.Texture, center, Rect[index], col, angle, HalfVector, rate, SpriteEffects.None, 0F);
             }
         }
         /// <summary>
         /// Always takes the full overload so z reaches the layer depth.
         /// </summary>
         public void DrawZ(Vector2 center, int index, Color col, float z, float angle=float.NaN, float rate=1F) {
-            Vector2 pos = center;
             if(float.IsNaN(angle))
                 angle = 0F;
-            _.Sprite.Draw(this.Texture, pos, Rect[index], col, angle, HalfVector, rate, SpriteEffects.None, z);
+            _.Sprite.Draw(this.Texture, center, Rect[index], col, angle, HalfVector, rate, SpriteEffects.None, z);
         }
 
         public void Draw(Vector2 center, int index, float angle=float.NaN, float rate=1F) {

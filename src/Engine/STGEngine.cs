@@ -293,9 +293,9 @@ namespace ObdaDor.Onryo.Engine
 		{
 			// A cached ScriptManager is reused, so a restart skips loading and parsing the scripts
 			// again.
-			if (_.Engine.CashedScript != null)
+			if (_.Engine.CachedScript != null)
 			{
-				Script = _.Engine.CashedScript;
+				Script = _.Engine.CachedScript;
 				return;
 			}
 

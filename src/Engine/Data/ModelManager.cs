@@ -50,11 +50,11 @@ namespace ObdaDor.Onryo.Engine.Data
 
         void Load(params string[] names)
         {
-            foreach (string i in names)
+            foreach (string name in names)
             {
                 // Keys are the bare names, so the indexer throws KeyNotFoundException for anything
                 // not listed.
-                Items.Add(i, @_.Game.Content.Load<Model>("model\\" + i));
+                Items.Add(name, @_.Game.Content.Load<Model>("model\\" + name));
             }
         }
     }

@@ -22,15 +22,15 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
             public readonly IndexBuffer Index;
             public readonly Texture2D Texture;
 
-            public DrawSet(IEnumerable<VertexPositionNormalTexture> v, IEnumerable<short> i, Texture2D tex)
+            public DrawSet(IEnumerable<VertexPositionNormalTexture> vertices, IEnumerable<short> indices, Texture2D tex)
             {
-                VertexPositionNormalTexture[] vertex = v.ToArray();
+                VertexPositionNormalTexture[] vertex = vertices.ToArray();
                 VertexBuffer = new VertexBuffer(
                     @_.Game.GraphicsDevice, typeof(VertexPositionNormalTexture),
                     vertex.Length, BufferUsage.WriteOnly);
                 VertexBuffer.SetData(vertex);
 
-                short[] index = i.ToArray();
+                short[] index = indices.ToArray();
                 Index = new IndexBuffer(@_.Game.GraphicsDevice,
                     IndexElementSize.SixteenBits, index.Length, BufferUsage.WriteOnly);
                 Index.SetData(index);

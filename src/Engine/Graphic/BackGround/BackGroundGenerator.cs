@@ -62,7 +62,7 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
         }
 
         [ScriptMember("rcamera", OptionName = new[] { "turn", "angle" }, OptionArgNum = new[] { 1, 3 })]
-        private void PutRerativePoint(float time, float x, float y, float z, float turn, float rx, float ry, float rz)
+        private void PutRelativePoint(float time, float x, float y, float z, float turn, float rx, float ry, float rz)
         {
             camera.PutRelativePoint(time, x, y, z, turn, CreateRotationVector(rx, ry, rz));
         }
@@ -114,21 +114,21 @@ namespace ObdaDor.Onryo.Engine.Graphic.BackGround
         {
             var texture = LookUp(name);
             // Only cx is checked for NaN; when it is NaN the whole center becomes the origin.
-            var c = cx.IsNan() ? Vector3.Zero : new Vector3(cx, cy, cz);
+            var center = cx.IsNan() ? Vector3.Zero : new Vector3(cx, cy, cz);
 
             // Which overload runs depends on which options were given: no size means the texture
             // alone; a size with no normal means center and size; otherwise all of them.
-            if (width.IsNan() == true)
+            if (width.IsNan())
             {
                 this.ground.Put(texture);
             }
-            else if (nx.IsNan() == true)
+            else if (nx.IsNan())
             {
-                this.ground.Put(c, texture, width, height);
+                this.ground.Put(center, texture, width, height);
             }
             else
             {
-                this.ground.Put(c, texture, new Vector2(width, height), new Vector3(nx, ny, nz));
+                this.ground.Put(center, texture, new Vector2(width, height), new Vector3(nx, ny, nz));
             }
         }
 
