@@ -34,9 +34,9 @@ namespace ObdaDor.Onryo
         {
             // Each CSV row's line index becomes Number, and the array is sorted by ID. Save and
             // load both rely on this order.
-            Items = (from i in File.ReadAllLines("data/script/achv.csv", Encoding.Default).Select((s, i) => new Achievement(i, s))
-                     orderby i.ID
-                     select i).ToArray();
+            Items = (from item in File.ReadAllLines("data/script/achv.csv", Encoding.Default).Select((line, index) => new Achievement(index, line))
+                     orderby item.ID
+                     select item).ToArray();
 
             if (File.Exists(SavePath))
             {
@@ -85,8 +85,8 @@ namespace ObdaDor.Onryo
             {
                 // Only the front pop-up counts down. It is removed once its countdown ends, and
                 // then the next one starts.
-                var pop = drawQueue.Peek().Update();
-                if (!pop)
+                var stillShowing = drawQueue.Peek().Update();
+                if (!stillShowing)
                 {
                     drawQueue.Dequeue();
                 }
@@ -168,9 +168,9 @@ namespace ObdaDor.Onryo
         /// Line format: ID, name and comment separated by single spaces, so a name or comment
         /// cannot contain a space.
         /// </summary>
-        public Achievement(int num, string line)
+        public Achievement(int lineIndex, string line)
         {
-            Number = num + 1;
+            Number = lineIndex + 1;
             var split = line.Split(' ');
             ID = int.Parse(split[0]);
             Name = GetText(split[1]);

@@ -63,11 +63,11 @@ namespace ObdaDor.Onryo.Chara
 		/// </summary>
 		int TotalLife {
 			get {
-				int tmp = 0;
+				int total = 0;
 				for (int i = ModeIndex; i < Modes.Count; i++) {
-					tmp += (int)Modes[i].Life;
+					total += (int)Modes[i].Life;
 				}
-				return tmp;
+				return total;
 			}
 		}
 
@@ -151,7 +151,7 @@ namespace ObdaDor.Onryo.Chara
 		void ClearWithoutBody(bool neared) {
 			var AllElements = Engine.Enemys.Chara.Where(e => !Body.Contains(e));
 			foreach (var elem in AllElements) {
-				if (elem.Existance == true) {
+				if (elem.Existance) {
 					elem.Extinct(neared);
 				}
 				elem.Unchained();
@@ -165,7 +165,7 @@ namespace ObdaDor.Onryo.Chara
 			ModeIndex++;
 			UnchainChildren();
 			ClearWithoutBody(neared);
-			if (neared == true) {
+			if (neared) {
 				ConvertAllBullet();
 			} else {
 				VanishAllBullet();
@@ -206,20 +206,20 @@ namespace ObdaDor.Onryo.Chara
 
 		protected override void DeadAction(bool neared) {
 			PlaySound(SoundEffect.DestroyBoss);
-			string table;
+			string effectName;
 			switch (Level) {
 			case 11:
-				table = "bomb11"; break;
+				effectName = "bomb11"; break;
 			case 12:
-				table = "bomb12"; break;
+				effectName = "bomb12"; break;
 			case 13:
 				// Level 13 reuses the level 11 effect.
-				table = "bomb11"; break;
+				effectName = "bomb11"; break;
 			default:
-				table = "bomb"; break;
+				effectName = "bomb"; break;
 			}
 			Engine.BeginVibrate();
-			Engine.MakeEffect(table, Position);
+			Engine.MakeEffect(effectName, Position);
 			UnlockStage();
 			if (Level == 12) {
 				SetFlag();
@@ -237,7 +237,7 @@ namespace ObdaDor.Onryo.Chara
 		/// Damage arriving after death is ignored, so GotoNextMode cannot run again.
 		/// </summary>
 		protected override void ActualDamage(double actDam, bool neared) {
-			if (Existance == false) {
+			if (!Existance) {
 				return;
 			}
 			ActiveMode.Life -= actDam;

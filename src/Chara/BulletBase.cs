@@ -43,7 +43,7 @@ namespace ObdaDor.Onryo.Chara
 				Script.Update();
 			}
 			// Leaving the screen removes the bullet only when OverDelete is set.
-			if (OverDelete == true && CheckOverWindow() == true) {
+			if (OverDelete && CheckOverWindow()) {
 				Extinct();
 			}
 			base.Update();

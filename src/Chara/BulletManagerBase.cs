@@ -8,7 +8,7 @@ namespace ObdaDor.Onryo.Chara
     public abstract class BulletManagerBase<S> : CharaManager<S>
         where S : BulletBase, new()
     {
-        protected BulletManagerBase(int num) : base(num) { }
+        protected BulletManagerBase(int limit) : base(limit) { }
 
         /// <summary>
         /// Only bullets fired by this parent are detached.

@@ -200,15 +200,15 @@ namespace ObdaDor.Onryo.Chara
 			}
 			// Life before the hit is kept so a killing blow passes on only the life that was left,
 			// not the overkill.
-			double z = Life;
+			double lifeBefore = Life;
 			Life -= actDam;
 			if (Parent != null)
 			{
 				//BossMode Sub Enemys(Child).
-				double LifeRate = actDam;
-				if (Life <= 0) LifeRate = z;
+				double passedDamage = actDam;
+				if (Life <= 0) passedDamage = lifeBefore;
 				// With pdamage at 0 a child never hurts its parent.
-				Parent.Damage(LifeRate * ParentDamageRate, neared);
+				Parent.Damage(passedDamage * ParentDamageRate, neared);
 			}
 			// A parent killed by the forwarded damage has already extincted this child.
 			if (Life <= 0 && Existance)
@@ -264,34 +264,34 @@ namespace ObdaDor.Onryo.Chara
 
 		protected override void DeadAction(bool neared)
 		{
-			string str;
+			string effectName;
 			switch ((EnemyLevel)Level)
 			{
 				case EnemyLevel.Zako:
 					_.Audio.Play(SoundEffect.DestroyZako);
-					str = "bomb";
+					effectName = "bomb";
 					break;
 				case EnemyLevel.Small:
 					_.Audio.Play(SoundEffect.DestroySmall);
-					str = "bomb1";
+					effectName = "bomb1";
 					break;
 				case EnemyLevel.Big:
-					str = "bomb2";
+					effectName = "bomb2";
 					_.Audio.Play(SoundEffect.DestroyMiddle);
 					break;
 				case EnemyLevel.Huge:
-					str = "bomb3";
+					effectName = "bomb3";
 					_.Audio.Play(SoundEffect.DestroyHuge);
 					break;
 				default:
-					str = "bomb";
+					effectName = "bomb";
 					_.Audio.Play(SoundEffect.DestroyZako);
 					break;
 			}
-			Engine.MakeEffect(str, Position);
+			Engine.MakeEffect(effectName, Position);
 			SetFlag();
-			var del = Script.GetLabelAction("dead");
-			if (del != null) del(Script.Environment);
+			var deadLabel = Script.GetLabelAction("dead");
+			if (deadLabel != null) deadLabel(Script.Environment);
 			if (CanRevenge()) RevengeFire();
 			// Huge enemies, and Big ones on Extreme, clear every bullet. A near kill turns them
 			// into items; otherwise they only vanish.
@@ -359,9 +359,8 @@ namespace ObdaDor.Onryo.Chara
 			// Chance grows with rank: at AttackRank 2.5 a bullet fires half the time.
 			if (AttackRank > 2.0 && _.Random.NextDouble() < AttackRank - 2.0)
 			{
-				const float ikemasu = 3.6f;
-				string bullet = RevengeBullet;
-				Fire(GetShip(), ikemasu, double.NaN, bullet);
+				const float speed = 3.6f;
+				Fire(GetShip(), speed, double.NaN, RevengeBullet);
 			}
 		}
 
@@ -371,14 +370,13 @@ namespace ObdaDor.Onryo.Chara
 			{
 				// At AttackRank 3.0 this is (3.0-1.8)*5 = 6 bullets, fired from random points
 				// within the radius.
-				int ikeru = (int)((AttackRank - 1.8) * 5);
+				int count = (int)((AttackRank - 1.8) * 5);
 				var rad = Radius;
-				for (int i = 0; i < ikeru;++i )
+				for (int i = 0; i < count;++i )
 				{
 					var vec = MathUtil.GetVector((float)(_.Random.NextDouble() * rad), _.Random.Next(10000)) + Position;
-					const float ikemasu = 3.7f;
-					string bullet = RevengeBullet;
-					Fire(GetShip(vec.X, vec.Y), ikemasu, vec.X, vec.Y, double.NaN, bullet);
+					const float speed = 3.7f;
+					Fire(GetShip(vec.X, vec.Y), speed, vec.X, vec.Y, double.NaN, RevengeBullet);
 				}
 			}
 		}
@@ -388,14 +386,13 @@ namespace ObdaDor.Onryo.Chara
 			if (AttackRank > 2.3f)
 			{
 				// At AttackRank 3.0 this is (3.0-1.8)*10 = 12 bullets. None fire at 2.3 or below.
-				int ikeru = (int)((AttackRank - 1.8f) * 10);
+				int count = (int)((AttackRank - 1.8f) * 10);
 				var rad = Radius;
-				for (int i = 0; i < ikeru; ++i)
+				for (int i = 0; i < count; ++i)
 				{
 					var vec = MathUtil.GetVector((float)(_.Random.NextDouble() * rad), _.Random.Next(10000)) + Position;
-					const float ikemasu = 3.7f;
-					string bullet = RevengeBullet;
-					Fire(GetShip(vec.X, vec.Y), ikemasu, vec.X, vec.Y, double.NaN, bullet);
+					const float speed = 3.7f;
+					Fire(GetShip(vec.X, vec.Y), speed, vec.X, vec.Y, double.NaN, RevengeBullet);
 				}
 			}
 		}

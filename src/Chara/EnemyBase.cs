@@ -183,7 +183,7 @@ namespace ObdaDor.Onryo.Chara
 
 			// Relative children are shifted by the same offset so they stay fixed to the parent.
 			for (int i = 0; i < Children.Count; i++) {
-				if (Children[i].Existance == true && Children[i].isRelative == true) {
+				if (Children[i].Existance && Children[i].isRelative) {
 					Children[i].Position += PosDif;
 				}
 			}
@@ -251,7 +251,7 @@ namespace ObdaDor.Onryo.Chara
 			double damrank = s.Rank;
 			float dam = s.Power;
 
-			if (s.IsBomb == true) {
+			if (s.IsBomb) {
 				// BombDefence 1 makes bombs deal no damage and no rank; above 1 gives negative
 				// rank.
 				damrank *= 1 - BombDefence;
@@ -283,7 +283,7 @@ namespace ObdaDor.Onryo.Chara
 			// starts.
 			double actDam = dam * (1 - Defence);
 			if (actDam > 0) {
-				ActualDamage(dam * (1 - Defence), neared);
+				ActualDamage(actDam, neared);
 				// The flash restarts only once the previous one has fully counted down, so steady
 				// fire does not keep it lit.
 				if (flashCount < 0) {
@@ -328,7 +328,7 @@ namespace ObdaDor.Onryo.Chara
 			DeadAction(neared);
 			UnchainChildren();
 			UnchainChildBullet();
-			if (BloodEffect != 0 && _.Config.BloodEffect == true) {
+			if (BloodEffect != 0 && _.Config.BloodEffect) {
 				Engine.MakeEffect("blood", Position);
 			}
 		}
@@ -349,7 +349,7 @@ namespace ObdaDor.Onryo.Chara
 		protected void UnchainChildren() {
 			// Every child is unchained, even one already dead, before the list is cleared.
 			for (int i = 0; i < Children.Count; i++) {
-				if (Children[i].Existance == true) {
+				if (Children[i].Existance) {
 					Children[i].Extinct();
 				}
 				Children[i].Unchained();

@@ -95,50 +95,50 @@ namespace ObdaDor.Onryo.Chara
 		public override bool CheckOverWindow() {
 			// Only the tail point is checked, so the laser is removed once all of it has left the
 			// field.
-			Vector2 head = Vertex[0];
-			return (head.X - Width * 2 > _.STG.Field.RealField.Right ||
-				head.X + Width * 2 < 0 ||
-				head.Y - Width * 2 > _.STG.Field.RealField.Bottom ||
-				head.Y + Width * 2 < 0);
+			Vector2 tail = Vertex[0];
+			return (tail.X - Width * 2 > _.STG.Field.RealField.Right ||
+				tail.X + Width * 2 < 0 ||
+				tail.Y - Width * 2 > _.STG.Field.RealField.Bottom ||
+				tail.Y + Width * 2 < 0);
 		}
 
 		/// <summary>
 		/// Writes 2 vertices per point starting at from and returns the next free index, e.g.
 		/// length 10 from 40 returns 60.
 		/// </summary>
-		public int SetVertex(VertexPositionColorTexture[] array, int from) {
+		public int SetVertex(VertexPositionColorTexture[] vertices, int from) {
 			//１つの頂点につき２頂点使う。(fromは、Laserを使う場合全弾共有)
 			for (int i = 0; i < length; i++) {
 				int ind1 = from + i * 2;
 				int ind2 = from + i * 2 + 1;
 				//光の強さはすべての点で一緒
-				array[ind1].Color = color;
-				array[ind2].Color = color;
+				vertices[ind1].Color = color;
+				vertices[ind2].Color = color;
 				//テクスチャを寿命に合わせて流す
 				float texY = (float)(-i / 16.0 - count / 320.0);
-				array[ind1].TextureCoordinate.Y = texY;
-				array[ind2].TextureCoordinate.Y = texY;
+				vertices[ind1].TextureCoordinate.Y = texY;
+				vertices[ind2].TextureCoordinate.Y = texY;
 				//レーザーの繰り出し方向に合わせ法線ベクトルを取得
-				Vector2 ato;
+				Vector2 dir;
 				if (i == length - 1 && i > 0) {
 					// The last point uses the previous segment, since no point follows it; a single
 					// point uses the spare slot after it.
-					ato = Vector2.Normalize(Vertex[i] - Vertex[i - 1]);
+					dir = Vector2.Normalize(Vertex[i] - Vertex[i - 1]);
 				} else {
-					ato = Vector2.Normalize(Vertex[i + 1] - Vertex[i]);
+					dir = Vector2.Normalize(Vertex[i + 1] - Vertex[i]);
 				}
 				//レーザー単体の誤差対策.
-				if (float.IsNaN(ato.X)) {
-					ato = new Vector2(0, Width);
+				if (float.IsNaN(dir.X)) {
+					dir = new Vector2(0, Width);
 				} else {
-					ato *= Width;
+					dir *= Width;
 				}
 
-				array[ind1].Position.X = ato.Y + Vertex[i].X;
-				array[ind1].Position.Y = -ato.X + Vertex[i].Y;
+				vertices[ind1].Position.X = dir.Y + Vertex[i].X;
+				vertices[ind1].Position.Y = -dir.X + Vertex[i].Y;
 
-				array[ind2].Position.X = -ato.Y + Vertex[i].X;
-				array[ind2].Position.Y = ato.X + Vertex[i].Y;
+				vertices[ind2].Position.X = -dir.Y + Vertex[i].X;
+				vertices[ind2].Position.Y = dir.X + Vertex[i].Y;
 			}
 			return from + length * 2;
 		}

@@ -26,7 +26,7 @@ namespace ObdaDor.Onryo.Chara
         /// 6, so they match the vertex array.
         /// </summary>
         public LaserManager()
-            : base(64)
+            : base(CharaMax)
         {
             this.VertexMax = 8192;
             this.Vertex = new VertexPositionColorTexture[VertexMax];
