@@ -23,7 +23,7 @@ namespace ObdaDor.Onryo.Engine
         {
             @_.Graphic = this;
             this.Game = game;
-            view = new Viewport(0, 0, 640, 480);
+            view = new Viewport(0, 0, MainWindow.WindowWidth, MainWindow.WindowHeight);
         }
 
         public void Draw()

@@ -31,8 +31,8 @@ namespace ObdaDor.Onryo.Engine
 				// element throws instead.
 				return null;
 			}
-			var sb = File.ReadAllText(ConfigPath);
-			var config = XDocument.Parse(sb).Root;
+			var xml = File.ReadAllText(ConfigPath);
+			var config = XDocument.Parse(xml).Root;
 			var key = config.Element(AccessKeyName).Value;
 			var sec = config.Element(AccessSecretName).Value;
 			var userName = config.Element(UserNameName).Value;

@@ -126,13 +126,13 @@ namespace ObdaDor.Onryo.Engine {
         /// Slot i maps to "i.rep". Missing or unreadable slots stay null, and a new directory gives
         /// all nulls.
         /// </summary>
-        public static ExtraReplayHeader[] GetExtraHeaders(int num) {
+        public static ExtraReplayHeader[] GetExtraHeaders(int count) {
             if(!Directory.Exists(ReplayPath)) {
                 Directory.CreateDirectory(ReplayPath);
-                return Enumerable.Repeat<ExtraReplayHeader>(null, num).ToArray();
+                return Enumerable.Repeat<ExtraReplayHeader>(null, count).ToArray();
             }
-            var headers = new ExtraReplayHeader[num];
-            foreach(var p in Enumerable.Range(0, num).Select(i => new {
+            var headers = new ExtraReplayHeader[count];
+            foreach(var p in Enumerable.Range(0, count).Select(i => new {
                 index = i,
                 path = Path.Combine(ReplayPath, (i.ToString() + ".rep"))
             })) {

@@ -279,14 +279,14 @@ namespace ObdaDor.Onryo.Engine
 
 		Vector2 CalcVibrate()
 		{
-			var a = 0f;
+			var offsetX = 0f;
 			if (vibrateCount > 0)
 			{
 				// Horizontal offset with a 15-frame period whose size shrinks as the count falls:
 				// at 120 it is about 0.15·e³ ≈ 3 pixels, and near 0 about 0.15.
-				a = (float)(Math.Sin(vibrateCount / 15.0 * 3.141592653589793 * 2) * Math.Exp(vibrateCount / 40.0) * 0.15);
+				offsetX = (float)(Math.Sin(vibrateCount / 15.0 * Math.PI * 2) * Math.Exp(vibrateCount / 40.0) * 0.15);
 			}
-			return new Vector2(a, 0);
+			return new Vector2(offsetX, 0);
 		}
 
 		void LoadScript()
@@ -339,13 +339,13 @@ namespace ObdaDor.Onryo.Engine
 					if (!IsPractice && !IsReplay) _.History.CustomUnlock.IsOpened = true;
 					if (_.Difficulty == Difficulty.Extreme) UnlockPlayAchievement(18);
 					if (Ship.TotalMissCount == 0) UnlockPlayAchievement(19);
-					var nums = new[] { 26, 27, 28 };
-					var numsEx = new[] { 29, 30, 31 };
+					var clearAchievements = new[] { 26, 27, 28 };
+					var extremeClearAchievements = new[] { 29, 30, 31 };
 					// ShipType is used as an index from 0 to 2 into the per-ship clear
 					// achievements.
-					UnlockPlayAchievement(nums[(int)(Int16)ShipType]);
+					UnlockPlayAchievement(clearAchievements[(int)ShipType]);
 					if (_.Difficulty == Difficulty.Extreme)
-						UnlockPlayAchievement(numsEx[(int)(Int16)ShipType]);
+						UnlockPlayAchievement(extremeClearAchievements[(int)ShipType]);
 
 					break;
 			}
@@ -543,23 +543,23 @@ namespace ObdaDor.Onryo.Engine
 
 		bool IsDrawTiming(Config.FPSMode mode)
 		{
-			var f = 1;
+			var interval = 1;
 			switch (mode)
 			{
 				case Config.FPSMode.Sixty:
-					f = 1;
+					interval = 1;
 					break;
 				case Config.FPSMode.Thirty:
-					f = 2;
+					interval = 2;
 					break;
 				case Config.FPSMode.Twenty:
-					f = 3;
+					interval = 3;
 					break;
 				default:
 					break;
 			}
-			// An unknown mode keeps f = 1, so it draws on every frame.
-			return drawFrameCount % f == 0;
+			// An unknown mode keeps interval = 1, so it draws on every frame.
+			return drawFrameCount % interval == 0;
 		}
 
 		void DrawWindow()

@@ -13,8 +13,8 @@ namespace ObdaDor.Onryo.Engine
         public void Set(Vector2 pos, int val)
         {
             // The slot is used directly, without a null check.
-            var a = this.GetUnusedFirstItem();
-            a.Set(pos, val);
+            var effect = this.GetUnusedFirstItem();
+            effect.Set(pos, val);
         }
     }
 

@@ -17,7 +17,7 @@ namespace ObdaDor.Onryo.Engine.Status
         /// <summary>
         /// 番号順に並べた実績の一覧を取得します．
         /// </summary>
-        private readonly Achievement[] achive;
+        private readonly Achievement[] achievements;
 
         /// <summary>
         /// レンダーターゲットを取得もしくは設定を行います．
@@ -56,10 +56,10 @@ namespace ObdaDor.Onryo.Engine.Status
             : base(true, true)
         {
             // Achievements are sorted by Number so the grid and the lookups line up with NowIndex.
-            this.achive = _.Achievements.Items.OrderBy(i => i.Number).ToArray();
+            this.achievements = _.Achievements.Items.OrderBy(i => i.Number).ToArray();
 
             this.Selecter = new PlaneSelecter(
-                this.Input, this.achive.Count(), 15, 30, 4, SelectDirection.Horizontal);
+                this.Input, this.achievements.Count(), TitleEngine.InputLoopTime, TitleEngine.InputLoopBeginTime, LineLength, SelectDirection.Horizontal);
 
             this.MakeWindow();
         }
@@ -126,19 +126,19 @@ namespace ObdaDor.Onryo.Engine.Status
             int element_count = 0;
             // Grouping by (Number - 1) / LineLength puts numbers 1 to 4 in row 0. This relies on
             // the array being sorted.
-            foreach (var achives_block in
-                this.achive.GroupBy(a => ((a.Number - 1) / LineLength)).Skip(this.startLine))
+            foreach (var row in
+                this.achievements.GroupBy(a => ((a.Number - 1) / LineLength)).Skip(this.startLine))
             {
                 element_count = 0;
-                foreach (var one in achives_block)
+                foreach (var achievement in row)
                 {
-                    Color c = TitleEngine.SelectionColor(this.NowIndex == one.Number, one.Unlocked);
+                    Color c = TitleEngine.SelectionColor(this.NowIndex == achievement.Number, achievement.Unlocked);
                     // Columns are 152 px apart and rows are 50 px apart, starting from y = 120.
                     Vector2 pos = new Vector2(element_count * 152 + 16, line_count * 50 + 120);
 
-                    string text = this.ClampString(one.Name);
+                    string text = this.ClampString(achievement.Name);
 
-                    if (this.NowIndex == one.Number)
+                    if (this.NowIndex == achievement.Number)
                     {
                         _.Font.DrawString(
                             FontType.Middle, text, pos + new Vector2(-3, 3), TitleEngine.ShadowColor());
@@ -153,17 +153,17 @@ namespace ObdaDor.Onryo.Engine.Status
 
             // 選択中の実績の詳細を描画
             { 
-                Achievement ELEMENT = this.SelectedItem();
+                Achievement selected = this.SelectedItem();
 
                 _.Font.DrawString(
                     FontType.Middle,
-                    ELEMENT.Number + "番 " + ELEMENT.Name + "\n" + ELEMENT.Comment,
+                    selected.Number + "番 " + selected.Name + "\n" + selected.Comment,
                     new Vector2(20, 20),
                     Color.Black);
 
-                if (ELEMENT.Unlocked)
+                if (selected.Unlocked)
                 {
-                    _.Font.DrawStringRight(FontType.Middle, ELEMENT.UnlockDate.ToString(), new Vector2(620, 20), Color.Black);
+                    _.Font.DrawStringRight(FontType.Middle, selected.UnlockDate.ToString(), new Vector2(620, 20), Color.Black);
                 }
 
                 this.DrawArrow();
@@ -177,7 +177,7 @@ namespace ObdaDor.Onryo.Engine.Status
         private Achievement SelectedItem()
         {
             // First throws if no achievement has the Number equal to NowIndex.
-            return this.achive.First(a => a.Number == this.NowIndex);
+            return this.achievements.First(a => a.Number == this.NowIndex);
         }
 
         #endregion

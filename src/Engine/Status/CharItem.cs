@@ -69,7 +69,7 @@ namespace ObdaDor.Onryo.Engine.Status
 				{
 					Enter();
 					// Index 0, 1, 2 becomes Masakado, Nanashi, Michizane.
-					_.Title.StartGame(new GameStartData((ShipType)(short)Selecter.Index, mode));
+					_.Title.StartGame(new GameStartData((ShipType)Selecter.Index, mode));
 				}
 			}
 			

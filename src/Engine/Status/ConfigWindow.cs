@@ -42,7 +42,7 @@ namespace ObdaDor.Onryo.Engine.Status
 
             // Row 0 opens pad configuration and rows 1 and up map to optionSelecter[index - 1],
             // hence the extra row.
-            mainSelecter = new LinearSelecter(Input, optionSelecter.Length + 1, 15, 30, SelectDirection.Portrait);
+            mainSelecter = new LinearSelecter(Input, optionSelecter.Length + 1, TitleEngine.InputLoopTime, TitleEngine.InputLoopBeginTime, SelectDirection.Portrait);
         }
 
         public override void Update()

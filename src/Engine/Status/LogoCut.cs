@@ -28,15 +28,15 @@ namespace ObdaDor.Onryo.Engine.Status {
             _.Graphic.Fill(Color.White);
 
             _.Sprite.Begin();
-            float chroma;
+            float alpha;
             // Fades in over the first 30 frames, e.g. Count 15 gives alpha 0.5, and the window
             // closes at frame 90.
             if(Count > 30) {
-                chroma = 1;
+                alpha = 1;
             } else {
-                chroma = ((float)Count) * (1.0f / 30.0f);
+                alpha = ((float)Count) * (1.0f / 30.0f);
             }
-            _.Sprite.Draw(tex, new Vector2(0xa5, 0x54), new Color(1, 1, 1, chroma));
+            _.Sprite.Draw(tex, new Vector2(165, 84), new Color(1, 1, 1, alpha));
         }
     }
 }

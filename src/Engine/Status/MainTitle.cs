@@ -33,7 +33,7 @@ namespace ObdaDor.Onryo.Engine.Status
 			var texts = new string[] { "exit", "config", "replay", "result", "practice", "mappo", "start" };
 
 			MainMenu = new ItemSelecter<Texture2D, Action>(Input, texts.Select(s => _.Texture.Title[s])
-				.Zip(actions, (t, a) => new Tuple<Texture2D, Action>(t, a)), 15, 30, SelectDirection.Vertical);
+				.Zip(actions, (t, a) => new Tuple<Texture2D, Action>(t, a)), TitleEngine.InputLoopTime, TitleEngine.InputLoopBeginTime, SelectDirection.Vertical);
 			MainMenu.Index = index;
 			ItemSelectedTime = Enumerable.Repeat(0, MainMenu.OptionCount).ToArray();
 		}

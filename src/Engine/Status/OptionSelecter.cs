@@ -10,7 +10,7 @@ namespace ObdaDor.Onryo.Engine.Status
 
         private ConfigValue<T>[] values;
 
-        private System.Reflection.PropertyInfo bindingValue;
+        private System.Reflection.PropertyInfo bindingProperty;
 
         private object bindingTarget;
 
@@ -22,8 +22,8 @@ namespace ObdaDor.Onryo.Engine.Status
         {
             values = items.ToArray();
             bindingTarget = @_.Config;
-            bindingValue = bindingTarget.GetType().GetProperty(propName);
-            var current = (T)bindingValue.GetValue(bindingTarget, null);
+            bindingProperty = bindingTarget.GetType().GetProperty(propName);
+            var current = (T)bindingProperty.GetValue(bindingTarget, null);
             Index = Math.Max(0, Array.FindIndex(values, v => EqualityComparer<T>.Default.Equals(v.Value, current)));
         }
 
@@ -33,15 +33,15 @@ namespace ObdaDor.Onryo.Engine.Status
         /// </summary>
         public override bool Update()
         {
-            bool r = base.Update();
+            bool changed = base.Update();
 
-            if (r)
+            if (changed)
             {
                 // values and Index must share order, so each label lines up with its value.
-                bindingValue.SetValue(bindingTarget, values[Index].Value, null);
+                bindingProperty.SetValue(bindingTarget, values[Index].Value, null);
             }
 
-            return r;
+            return changed;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace ObdaDor.Onryo.Engine.Status
 
 		private Keys[] lastPushedKey;
 
-		private int[] lastPushed = new int[0];
+		private int[] lastPushedButtons = new int[0];
 
 		public PadConfigWindow()
 			: base(false, true)
@@ -56,16 +56,16 @@ namespace ObdaDor.Onryo.Engine.Status
 
 		private void SetButton(int index)
 		{
-			int a =  GetPushedButton();
-			if (a != -1)
+			int button =  GetPushedButton();
+			if (button != -1)
 			{
-				buttons[index] = a;
+				buttons[index] = button;
 				Enter();
 			}
-			int b = GetPushedKey();
-			if (b != -1)
+			int key = GetPushedKey();
+			if (key != -1)
 			{
-				keys[index] = b;
+				keys[index] = key;
 				Enter();
 			}
 		}
@@ -92,20 +92,20 @@ namespace ObdaDor.Onryo.Engine.Status
 
 		private int GetPushedButton()
 		{
-			var buttons = _.Input.GamePads().Select((p) => p.State.GetButtons().Select
+			var pressedButtons = _.Input.GamePads().Select((p) => p.State.GetButtons().Select
 				((b, i) => b ? i : -1).Where((i) => i != -1).ToArray()).SelectMany((a) => a).ToArray();
 
 			// Only buttons newly pressed since the last frame count, so a held button binds once.
-			var v = buttons.Except(lastPushed).ToArray();
-			if (v.Any())
+			var newButtons = pressedButtons.Except(lastPushedButtons).ToArray();
+			if (newButtons.Any())
 			{
-				lastPushed = buttons;
-				return v.First();
+				lastPushedButtons = pressedButtons;
+				return newButtons.First();
 			}
 			else
 			{
 				// The pressed set is saved every frame, including frames with no new press.
-				lastPushed = buttons;
+				lastPushedButtons = pressedButtons;
 				return -1;
 			}
 
@@ -115,9 +115,9 @@ namespace ObdaDor.Onryo.Engine.Status
 		{
 			// Arrow keys are left out because they move the cursor.
 			Keys[] arrows = new Keys[] { Keys.Up, Keys.Down, Keys.Left, Keys.Right};
-			var keys = Keyboard.GetState().GetPressedKeys().Where((k) => !arrows.Contains(k)).ToArray();
-			var newkeys = keys.Except(this.lastPushedKey).ToArray();
-			lastPushedKey = keys;
+			var pressedKeys = Keyboard.GetState().GetPressedKeys().Where((k) => !arrows.Contains(k)).ToArray();
+			var newkeys = pressedKeys.Except(this.lastPushedKey).ToArray();
+			lastPushedKey = pressedKeys;
 			if (newkeys.Any())
 				return (int)newkeys.First();
 			else

@@ -1,7 +1,7 @@
 namespace ObdaDor.Onryo.Engine.Status
 {
     /// <summary>
-    /// This class has no state or behavior yet.
+    /// This class has no state or behavior.
     /// </summary>
     public class PlayHistoryWindow
     {

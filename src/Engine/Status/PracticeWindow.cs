@@ -84,25 +84,25 @@ namespace ObdaDor.Onryo.Engine.Status {
             base.Draw();
 
             // Row y is 60 pixels per index plus 30, e.g. row 2 at y 150.
-            Func<int, float> toY = y => y * 60f + 30;
+            Func<int, float> toY = row => row * 60f + 30;
 
-            var e1 = mainSelecter.EnumrateKeys().Select((item, index) => new { item, index });
-            var f1 = FontType.Practice;
-            foreach (var v in e1) @_.Font.DrawString(f1, v.item.Item, new Vector2(30, toY(v.index)), TitleEngine.SelectionColor(false, v.item.Selected));
-            var e2 = mainSelecter.EnumrateValues().Select((subSelecter, index) => new { subSelecter, index });
-            foreach (var v in e2) {
+            var labelRows = mainSelecter.EnumrateKeys().Select((item, index) => new { item, index });
+            var font = FontType.Practice;
+            foreach (var v in labelRows) @_.Font.DrawString(font, v.item.Item, new Vector2(30, toY(v.index)), TitleEngine.SelectionColor(false, v.item.Selected));
+            var optionRows = mainSelecter.EnumrateValues().Select((subSelecter, index) => new { subSelecter, index });
+            foreach (var v in optionRows) {
                 var y = toY(v.index);
                 var sub = v.subSelecter.Item;
 
                 var x = 360;
-                @_.Font.DrawString(f1, sub.SelectedItem.Item1, new Vector2(x, y), TitleEngine.SelectionColor(true, v.subSelecter.Selected));
+                @_.Font.DrawString(font, sub.SelectedItem.Item1, new Vector2(x, y), TitleEngine.SelectionColor(true, v.subSelecter.Selected));
 
                 // Draws the neighbouring options 120 pixels to each side; the positive modulo
                 // wraps, so the first option's left neighbour is the last.
-                foreach (var yaw in new int[] { -1, 1 }) {
-                    @_.Font.DrawString(f1,
-                        sub.EnumrateKeys().ElementAt(MathUtil.PositiveMod(sub.Index + yaw, sub.OptionCount)).Item,
-                        new Vector2(x + 120 * yaw, y), TitleEngine.SelectionColor(false, v.subSelecter.Selected));
+                foreach (var side in new int[] { -1, 1 }) {
+                    @_.Font.DrawString(font,
+                        sub.EnumrateKeys().ElementAt(MathUtil.PositiveMod(sub.Index + side, sub.OptionCount)).Item,
+                        new Vector2(x + 120 * side, y), TitleEngine.SelectionColor(false, v.subSelecter.Selected));
                 }
             }
                 
