@@ -59,8 +59,10 @@ namespace ObdaDor.Onryo
 			// and recreates the SpriteBatch.
 			if (loader != null)
 			{
-				// The loading already running is cancelled before it starts again.
-				if (cancell != null) cancell.Cancel();
+				// The loading already running is cancelled before it starts again; cancell is read once,
+				// as in OnExiting, because the loading task clears it when it finishes.
+				var c = cancell;
+				if (c != null) c.Cancel();
 				AsyncInit();
 				_.Sprite = new SpriteBatch(GraphicsDevice);
 			}
